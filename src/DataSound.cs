@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DataSound {
+    public int id;
+    public string name;
+}
