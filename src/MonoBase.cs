@@ -162,7 +162,7 @@ public class MonoBase : MonoBehaviour
         return img;
     }
 
-    protected UIButton CreateButton(GameObject parent, int buttonId, UITrigger.Functions action)
+    protected UIButton CreateButton(GameObject parent, int buttonId, UITrigger.Functions action = null)
     {
         DataButton db = DataManage._sole.GetDataButton(buttonId);
         if (db == null)

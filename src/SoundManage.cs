@@ -20,6 +20,7 @@ public class SoundManage : MonoBase
 		mMusic = gameObject.AddComponent<AudioSource>();
 		mList = new List<AudioSource>();
 		gameObject.AddComponent<AudioListener>();
+		CloseOrOpenMusic(DataLocal._sole.mData.musicOpen);
 		GameTimer.AddGameTime(gameObject, 1, true, 0, Remove);
 	}
 
@@ -48,7 +49,7 @@ public class SoundManage : MonoBase
 	/// <summary>
 	/// 播放bgm
 	/// </summary>
-	public void PlayMusic(string name)
+	public void PlayMusic(string name = null)
 	{
         if (name == null || name == string.Empty)
         {
@@ -76,7 +77,7 @@ public class SoundManage : MonoBase
 		}
 	}
 
-	public void PlaySound(string name)
+	public void PlaySound(string name = "tick.wav")
 	{
         if (name == null || name == string.Empty)
         {

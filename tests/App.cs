@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Starts the program as the start command does, against the server stand-in on 127.0.0.1, with a
+/// fresh engine, fresh statics and a fresh persistent folder for each test.
+/// </summary>
+public static class App
+{
+    static StandInServer server;
+    static string synced;
+    public static readonly List<string> Log = new List<string>();
+    public static string Persistent;
+    public static int Port;
+
+    static App()
+    {
+        Debug.logged += line => { lock (Log) Log.Add(line); };
+    }
+
+    /// <summary>The program from its first scene, with an empty persistent folder.</summary>
+    public static void Start(bool serverUp = true)
+    {
+        Reset();
+        ServerUp(serverUp);
+        Host.Start();
+    }
+
+    /// <summary>The program from its first scene, with every file already current, run on to the main menu.</summary>
+    public static void StartAtMain(Action<DataLocal.data> settings = null)
+    {
+        if (synced == null)
+        {
+            Start();
+            Run("wait 30");
+            synced = Persistent;
+        }
+        Reset();
+        foreach (var file in Directory.GetFiles(synced)) File.Copy(file, Path.Combine(Persistent, Path.GetFileName(file)));
+        if (settings != null)
+        {
+            settings(DataLocal._sole.mData);
+            DataLocal._sole.Save();
+            ResetStatics(typeof(DataLocal));
+        }
+        ServerUp(true);
+        Host.Start();
+        Run("wait 5");
+    }
+
+    public static void ServerUp(bool up)
+    {
+        if (up && server == null)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            server = new StandInServer(Program.DataFolder(), Port) { log = line => { lock (Log) Log.Add(line); } };
+        }
+        else if (!up && server != null)
+        {
+            server.Dispose();
+            server = null;
+        }
+        Environment.SetEnvironmentVariable("PICTUREBOOK_SERVER", "http://127.0.0.1:" + (up ? Port : 9));
+    }
+
+    /// <summary>Runs commands as the start command reads them; returns what the last shows.</summary>
+    public static string Run(params string[] commands) => commands.Select(Host.Execute).LastOrDefault();
+
+    public static GameObject Find(string name) => GameObject.Find(name);
+
+    public static bool Logged(string text) { lock (Log) return Log.Any(l => l != null && l.Contains(text)); }
+
+    static void Reset()
+    {
+        Engine.Reset();
+        foreach (var type in typeof(MonoBase).Assembly.GetTypes())
+            if (!type.IsGenericTypeDefinition) ResetStatics(type);
+        lock (Log) Log.Clear();
+        Persistent = Path.Combine(Path.GetTempPath(), "picturebook-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Persistent);
+        Environment.SetEnvironmentVariable("PICTUREBOOK_DATA", Persistent);
+    }
+
+    /// <summary>Puts a type's statics back as they are when the program starts.</summary>
+    static void ResetStatics(Type type)
+    {
+        foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (!f.IsLiteral && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType) || f.Name.Contains("Event"))
+                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        type.TypeInitializer?.Invoke(null, null);
+    }
+}
