@@ -26,7 +26,7 @@ public static class Host
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return string.Empty;
         float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
-        GameObject Named() => GameObject.Find(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
+        GameObject Named() => Find(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
         switch (words[0])
         {
             case "show": return Show();
@@ -53,6 +53,16 @@ public static class Host
         }
         Engine.Frame();
         return string.Empty;
+    }
+
+    /// <summary>An active object by name or path; NAME#K is the K-th active object of that name.</summary>
+    public static GameObject Find(string name)
+    {
+        string[] parts = name.Split('#');
+        if (parts.Length == 1) return GameObject.Find(name);
+        var all = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == parts[0]).ToList();
+        int k = int.Parse(parts[1]);
+        return k <= all.Count ? all[k - 1].gameObject : null;
     }
 
     /// <summary>A touch that begins at a point, moves by delta over some frames, and ends.</summary>

@@ -55,7 +55,7 @@ public class View_Book : MonoBase
 	void OnclickFlight(GameObject go)
 	{
 		Manage._sole.mSound.PlaySound ();
-		if (mSelect == go)
+		if (mSelect.transform.parent.gameObject == go)
 			return;
 		mSelect.GetComponent<UIImage> ().enabled = false;
 		mSelect = go.transform.GetChild (0).gameObject;
@@ -66,7 +66,7 @@ public class View_Book : MonoBase
 	void OnclickLand(GameObject go)
 	{
 		Manage._sole.mSound.PlaySound ();
-		if (mSelect == go)
+		if (mSelect.transform.parent.gameObject == go)
 			return;
 		mSelect.GetComponent<UIImage> ().enabled = false;
 		mSelect = go.transform.GetChild (0).gameObject;
@@ -77,7 +77,7 @@ public class View_Book : MonoBase
 	void OnclickAquatic(GameObject go)
 	{
 		Manage._sole.mSound.PlaySound ();
-		if (mSelect == go)
+		if (mSelect.transform.parent.gameObject == go)
 			return;
 		mSelect.GetComponent<UIImage> ().enabled = false;
 		mSelect = go.transform.GetChild (0).gameObject;

@@ -93,17 +93,18 @@ namespace UnityEngine
         {
             foreach (var g in Engine.Tree(this).ToList()) g.SendMessage(method, value, options);
         }
-        /// <summary>An active object by name, or by path from a root object.</summary>
+        /// <summary>An active object by name, or by the end of its path ("Parent/Child").</summary>
         public static GameObject Find(string name)
         {
-            if (name.Contains('/'))
+            string[] parts = name.Split('/');
+            foreach (var g in Engine.roots.ToList().SelectMany(Engine.Tree))
             {
-                string[] parts = name.Split('/', 2);
-                foreach (var r in Engine.roots.ToList())
-                    if (r.name == parts[0] && r.transform.Find(parts[1]) is Transform t && t.gameObject.activeInHierarchy) return t.gameObject;
-                return null;
+                Transform t = g.transform;
+                int i = parts.Length - 1;
+                while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+                if (i < 0 && g.activeInHierarchy) return g;
             }
-            return Engine.roots.ToList().SelectMany(Engine.Tree).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            return null;
         }
     }
 
@@ -265,6 +266,7 @@ namespace UnityEngine
             destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); scenes.Clear(); resources.Clear();
             pendingScene = null;
             frameCount = 0;
+            Application.quitting = false;
             Time.time = 0;
             Input.touches = new Touch[0];
             GUI.clicked = null;

@@ -97,12 +97,17 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        /// <summary>Types into the object's input field a character at a time, then Enter.</summary>
+        /// <summary>Types over what the object's input field holds, a character at a time, then Enter.</summary>
         public bool Type(GameObject go, string text)
         {
             var field = go.GetComponentInChildren<UI.InputField>();
             if (field == null) return false;
             currentSelectedGameObject = field.gameObject;
+            if (field.text.Length > 0)
+            {
+                field.text = string.Empty;
+                field.onValueChange.Invoke(field.text);
+            }
             foreach (char c in text)
             {
                 if (field.contentType == UI.InputField.ContentType.IntegerNumber && !char.IsDigit(c)) continue;

@@ -73,7 +73,12 @@ public static class App
     }
 
     /// <summary>Runs commands as the start command reads them; returns what the last shows.</summary>
-    public static string Run(params string[] commands) => commands.Select(Host.Execute).LastOrDefault();
+    public static string Run(params string[] commands)
+    {
+        string shown = null;
+        foreach (var command in commands) shown = Host.Execute(command);
+        return shown;
+    }
 
     public static GameObject Find(string name) => GameObject.Find(name);
 
