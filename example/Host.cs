@@ -82,12 +82,13 @@ public static class Host
         Input.touches = new UnityEngine.Touch[0];
     }
 
-    /// <summary>Two fingers about the screen's centre move apart by distance (together when negative).</summary>
+    /// <summary>Two fingers about the screen's centre move apart by distance (together when negative), 10 pixels a frame.</summary>
     static void Pinch(float distance)
     {
-        for (int i = 0; i <= 10; i++)
+        int frames = Math.Max(1, (int)Math.Abs(distance / 10));
+        for (int i = 0; i <= frames; i++)
         {
-            float half = (200 + distance * i / 10) / 2;
+            float half = (200 + Math.Max(0, -distance) + distance * i / frames) / 2;
             Input.touches = new[]
             {
                 new UnityEngine.Touch { position = new Vector2(512 - half, 384), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved },

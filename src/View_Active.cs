@@ -69,6 +69,7 @@ public class View_Active : MonoBase
 		}
 	}
 	void ActiveError(WWW w){
+		parent.SetActive (true);
 		CreateExplain (gameObject, "激活需要联网,请检查网络设置", new Vector3 (0, -220, 0), 3);
 	}
 }

@@ -102,7 +102,8 @@ namespace UnityEngine
                         if (kv.Length == 2)
                             last.GetType().GetField(kv[0]).SetValue(last, new AudioClip { name = path[0] + "." + kv[0], length = float.Parse(kv[1]) });
                         else
-                            last = t.gameObject.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(token)).First(x => x != null));
+                            last = t.gameObject.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                                .SelectMany(a => a.GetExportedTypes()).First(x => x.Name == token && typeof(Component).IsAssignableFrom(x)));
                     }
                 }
                 return bundle;

@@ -17,11 +17,20 @@ public static class App
     static string synced;
     public static readonly List<string> Log = new List<string>();
     public static string Persistent;
+    /// <summary>A copy of the data folder that the test server serves, so that a test can change it.</summary>
+    public static readonly string Data = Path.Combine(Path.GetTempPath(), "picturebook-data-" + Guid.NewGuid().ToString("N"));
     public static int Port;
+
+    static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
 
     static App()
     {
         Debug.logged += line => { lock (Log) Log.Add(line); };
+        Directory.CreateDirectory(Data);
+        foreach (var file in Directory.GetFiles(Program.DataFolder())) File.Copy(file, Path.Combine(Data, Path.GetFileName(file)));
+        foreach (var type in typeof(MonoBase).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition).Append(typeof(EasyCodeScanner)))
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral) initial[f] = f.GetValue(null);
     }
 
     /// <summary>The program from its first scene, with an empty persistent folder.</summary>
@@ -62,7 +71,7 @@ public static class App
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            server = new StandInServer(Program.DataFolder(), Port) { log = line => { lock (Log) Log.Add(line); } };
+            server = new StandInServer(Data, Port) { log = line => { lock (Log) Log.Add(line); } };
         }
         else if (!up && server != null)
         {
@@ -87,20 +96,19 @@ public static class App
     static void Reset()
     {
         Engine.Reset();
-        foreach (var type in typeof(MonoBase).Assembly.GetTypes())
-            if (!type.IsGenericTypeDefinition) ResetStatics(type);
+        foreach (var type in typeof(MonoBase).Assembly.GetTypes().Append(typeof(EasyCodeScanner))) ResetStatics(type);
+        Vuforia.CameraDevice.Instance.Start();
         lock (Log) Log.Clear();
         Persistent = Path.Combine(Path.GetTempPath(), "picturebook-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Persistent);
         Environment.SetEnvironmentVariable("PICTUREBOOK_DATA", Persistent);
     }
 
-    /// <summary>Puts a type's statics back as they are when the program starts.</summary>
+    /// <summary>Puts a type's statics back as they were when the program started.</summary>
     static void ResetStatics(Type type)
     {
-        foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            if (!f.IsLiteral && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType) || f.Name.Contains("Event"))
-                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-        type.TypeInitializer?.Invoke(null, null);
+        foreach (var f in initial.Keys.Where(f => f.DeclaringType == type))
+            if (!f.IsInitOnly) f.SetValue(null, initial[f]);
+            else if (f.GetValue(null) is System.Collections.IList list) list.Clear();
     }
 }
