@@ -82,6 +82,13 @@ public static class App
     }
 
     /// <summary>Runs commands as the start command reads them; returns what the last shows.</summary>
+    /// <summary>The program started again on the same persistent folder.</summary>
+    public static void Restart()
+    {
+        Reset(false);
+        Host.Start();
+    }
+
     public static string Run(params string[] commands)
     {
         string shown = null;
@@ -93,12 +100,13 @@ public static class App
 
     public static bool Logged(string text) { lock (Log) return Log.Any(l => l != null && l.Contains(text)); }
 
-    static void Reset()
+    static void Reset(bool fresh = true)
     {
         Engine.Reset();
         foreach (var type in typeof(MonoBase).Assembly.GetTypes().Append(typeof(EasyCodeScanner))) ResetStatics(type);
         Vuforia.CameraDevice.Instance.Start();
         lock (Log) Log.Clear();
+        if (!fresh) return;
         Persistent = Path.Combine(Path.GetTempPath(), "picturebook-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Persistent);
         Environment.SetEnvironmentVariable("PICTUREBOOK_DATA", Persistent);

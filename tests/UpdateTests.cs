@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class UpdateTests
+{
+    static string Local(string name) => Path.Combine(App.Persistent, name);
+    static string Notice() => App.Find("Explain")?.GetComponentInChildren<Text>().text;
+    static bool AtMain() => UnityEngine.Object.FindObjectsOfType<View_Main>().Any();
+
+    [Fact]
+    public void RestartFetchesChangedFilesOnlyAndRemovesStaleOnes()
+    {
+        App.StartAtMain();
+        File.WriteAllText(Local("tick.wav"), "changed");
+        File.WriteAllText(Local("stale.png"), "gone from the server");
+        var old = new DateTime(2001, 1, 1);
+        File.SetLastWriteTime(Local("Magic.mp3"), old);
+        App.Restart();
+        App.Run("wait 15");
+        Assert.True(AtMain());
+        Assert.Equal(File.ReadAllBytes(Path.Combine(App.Data, "tick.wav")), File.ReadAllBytes(Local("tick.wav")));
+        Assert.False(File.Exists(Local("stale.png")));
+        Assert.True(File.Exists(Local("Setting.txt")));
+        Assert.Equal(old, File.GetLastWriteTime(Local("Magic.mp3")));
+        Assert.False(File.Exists(Local("b001.assetbundle")));
+    }
+
+    [Fact]
+    public void UpdateShowsItsProgressAndTheBannerWhichAdvancesAndSnapsAfterADrag()
+    {
+        string file = Path.Combine(App.Data, "tick.wav");
+        App.Start();
+        App.Run("wait 2");
+        File.Move(file, file + ".away");
+        try
+        {
+            App.Run("wait 1");
+            Assert.True(App.Find("Slider/Target").GetComponent<Image>().fillAmount > 0);
+            Assert.Matches("^一大波萌宝    正在路上[1-9][0-9]?%$", App.Find("Slider/Text").GetComponent<Text>().text);
+            Transform banner = App.Find("Rect/Banner").transform;
+            Assert.Equal(-512, banner.localPosition.x);
+            App.Run("wait 8");
+            Assert.Equal(-1536, banner.localPosition.x, 1);
+            App.Run("dragui Rect -700 0", "wait 0.3");
+            Assert.Equal(-2560, banner.localPosition.x, 1);
+            App.Run("wait 7.5");
+            Assert.Equal(-2560, banner.localPosition.x, 1);
+            App.Run("wait 0.6");
+            Assert.Equal(-3584, banner.localPosition.x, 1);
+            App.Run("wait 8");
+            Assert.Equal(-2560, banner.localPosition.x, 1);
+            Assert.Equal("资源更新失败，请检查网络设置!", Notice());
+        }
+        finally { File.Move(file + ".away", file); }
+        App.Run("wait 10");
+        Assert.True(AtMain());
+    }
+
+    [Fact]
+    public void WithoutNetworkItRetriesUntilTheServerAnswersOrGoesOnWithASavedPhone()
+    {
+        App.ServerUp(false);
+        App.Start(false);
+        App.Run("wait 5");
+        Assert.Equal("世界上最遥远的距离就是没网,请检查网络设置!", Notice());
+        App.ServerUp(true);
+        App.Run("wait 1.6");
+        Assert.Null(Notice());
+        App.Run("wait 30");
+        Assert.True(AtMain());
+
+        App.StartAtMain(s => s.phone = "13900000000");
+        App.ServerUp(false);
+        App.Restart();
+        App.Run("wait 5");
+        App.ServerUp(true);
+        Assert.True(AtMain());
+        Assert.True(DataLocal._sole.isNoNetWork);
+    }
+
+    [Fact]
+    public void LoadingPreloadsTheNextScenesImagesAndFreesTheLastOnes()
+    {
+        App.StartAtMain();
+        Assert.Null(AssetManage._sole.GetAsset("card.png"));
+        App.Run("click OnclickBaiKe");
+        Assert.NotNull(App.Find("Root 2D").GetComponent<View_Loading>());
+        int loaded = new[] { "bg.png", "btn.png", "panel.png", "card.png" }.Count(n => AssetManage._sole.GetAsset(n) != null);
+        Assert.InRange(loaded, 0, 2);
+        App.Run("wait 1");
+        Assert.NotNull(AssetManage._sole.GetAsset("card.png"));
+        Assert.True(UnityEngine.Object.FindObjectsOfType<View_Book>().Any());
+        App.Run("click OnclickBack", "wait 1");
+        Assert.Null(AssetManage._sole.GetAsset("card.png"));
+    }
+}
