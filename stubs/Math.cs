@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 forward => new Vector3(0, 0, 1);
@@ -123,11 +122,10 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
     }
 
-    /// <summary>A seeded generator, so a run repeats exactly; InitState reseeds it.</summary>
+    /// <summary>A seeded generator, so a run repeats exactly.</summary>
     public static class Random
     {
-        static System.Random rng = new System.Random(1);
-        public static void InitState(int seed) => rng = new System.Random(seed);
+        static readonly System.Random rng = new System.Random(1);
         public static int Range(int min, int max) => rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }

@@ -28,9 +28,8 @@ namespace Vuforia
 
     public class ObjectTracker
     {
-        public readonly List<DataSet> active = new List<DataSet>();
         public DataSet CreateDataSet() => new DataSet();
-        public bool ActivateDataSet(DataSet dataSet) { active.Add(dataSet); return true; }
+        public bool ActivateDataSet(DataSet dataSet) => true;
     }
 
     public class DataSet

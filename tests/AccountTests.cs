@@ -90,6 +90,10 @@ public class AccountTests
         App.Run("click OnclickStart", "click OnclickToLogin", "type Input(Clone)#1 " + Phone, "type Input(Clone)#2 secret9", "click OnclcikLogin", "wait 5");
         Assert.True(InBookList());
         Assert.Contains(Phone, Saved());
+
+        App.StartAtMain();
+        App.Run("click OnclickStart", "click OnclickClose");
+        Assert.Null(App.Find("Regist"));
     }
 
     [Fact]
