@@ -24,7 +24,9 @@ public class ARTests
         App.Run("lost a027", "wait 0.5");
         Assert.Null(App.Find("a027(Clone)"));
 
-        App.Run("found a027", "found a029", "wait 0.5", "tap 512 384", "wait 0.2");
+        App.Run("found a027", "found a029", "wait 0.5", "drag 512 384 0 0", "wait 0.2");
+        Assert.Empty(Staged());
+        App.Run("tap 512 384", "wait 0.2");
         Assert.Equal(new[] { "a027(Clone)", "an01_base(Clone)" }, Staged());
         Assert.NotNull(App.Find("Camera2/appear(Clone)"));
         App.Run("wait 0.6");

@@ -89,8 +89,10 @@ public class UpdateTests
         Assert.Null(AssetManage._sole.GetAsset("card.png"));
         App.Run("click OnclickBaiKe");
         Assert.NotNull(App.Find("Root 2D").GetComponent<View_Loading>());
+        App.Run("wait 0.05");
+        Assert.Matches("^加载场景[0-9]+%$", App.Find("Root 2D").GetComponentInChildren<Text>().text);
         int loaded = new[] { "bg.png", "btn.png", "panel.png", "card.png" }.Count(n => AssetManage._sole.GetAsset(n) != null);
-        Assert.InRange(loaded, 0, 2);
+        Assert.InRange(loaded, 1, 2);
         App.Run("wait 1");
         Assert.NotNull(AssetManage._sole.GetAsset("card.png"));
         Assert.True(UnityEngine.Object.FindObjectsOfType<View_Book>().Any());
