@@ -16,7 +16,7 @@ public class ARTests
     [Fact]
     public void AFoundCardShowsItsModelWhichATapStagesAndTheButtonsWorkOn()
     {
-        BookTests.TrialAR();
+        App.TrialAR();
         Assert.Equal(4, App.Find("ImageRoot").GetComponentsInChildren<Ar_mono>().Length);
         App.Run("found a027", "wait 0.5");
         Assert.NotNull(App.Find("a027/a027(Clone)"));
@@ -79,7 +79,7 @@ public class ARTests
     [Fact]
     public void AnotherBooksCardAsksForActivationWhichTheLicenceServerRefuses()
     {
-        BookTests.BookList(s => s.firstUse = true);
+        App.BookList(s => s.firstUse = true);
         App.Run("click 2/OnclickDownload", "wait 6", "found b001", "wait 0.5");
         Assert.Null(App.Find("b001(Clone)"));
         Assert.Equal(3020, App.Find("Active/parent").transform.GetChild(2).GetComponent<UIImage>()._ImageID);
@@ -111,7 +111,7 @@ public class ARTests
     [Fact]
     public void TheCameraButtonCapturesAPhotoToShare()
     {
-        BookTests.TrialAR();
+        App.TrialAR();
         App.Run("found a027", "wait 0.5", "tap 512 384", "wait 0.2", "click OnclickCamera");
         Assert.False(App.Find("an01_base(Clone)") != null);
         Assert.Null(App.Find("Root 2D/Parent"));
@@ -137,7 +137,7 @@ public class ARTests
     [Fact]
     public void TwentyMinutesInARBringTheEyeRest()
     {
-        BookTests.TrialAR();
+        App.TrialAR();
         App.Run("wait 1200");
         Assert.True(Object.FindObjectsOfType<View_EyeProtect>().Any());
         Assert.True(App.Logged("play EyeProtect.mp3"));
@@ -145,7 +145,7 @@ public class ARTests
         App.Run("wait 60", "click OnclickOver", "wait 3");
         Assert.True(Object.FindObjectsOfType<View_AR>().Any());
 
-        BookTests.TrialAR(s => s.protectOpent = false);
+        App.TrialAR(s => s.protectOpent = false);
         App.Run("wait 1200");
         Assert.NotNull(App.Find("OnclickOver"));
     }
@@ -153,7 +153,7 @@ public class ARTests
     [Fact]
     public void DragOrbitsCamera2AroundTheModelAndPinchZoomsWithinItsLimits()
     {
-        BookTests.TrialAR();
+        App.TrialAR();
         App.Run("found a027", "wait 0.5", "tap 512 384", "wait 0.2");
         Transform camera = App.Find("Camera2").transform;
         float Distance() => (camera.position - ModelRoot.position).magnitude;

@@ -119,4 +119,21 @@ public static class App
             if (!f.IsInitOnly) f.SetValue(null, initial[f]);
             else if (f.GetValue(null) is System.Collections.IList list) list.Clear();
     }
+
+    /// <summary>The book list, reached from the main menu's start with a saved phone and no network.</summary>
+    public static void BookList(Action<DataLocal.data> settings = null)
+    {
+        StartAtMain(s => { s.phone = "13900000000"; settings?.Invoke(s); });
+        ServerUp(false);
+        Run("click OnclickStart");
+        ServerUp(true);
+        Run("wait 3");
+    }
+
+    /// <summary>The trial book's AR view.</summary>
+    public static void TrialAR(Action<DataLocal.data> settings = null)
+    {
+        BookList(s => { s.tryUse = true; settings?.Invoke(s); });
+        Run("click 1/OnclickEnter", "wait 3");
+    }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -8,23 +7,6 @@ using Xunit;
 
 public class BookTests
 {
-    /// <summary>The book list, reached from the main menu's start with a saved phone and no network.</summary>
-    public static void BookList(Action<DataLocal.data> settings = null)
-    {
-        App.StartAtMain(s => { s.phone = "13900000000"; settings?.Invoke(s); });
-        App.ServerUp(false);
-        App.Run("click OnclickStart");
-        App.ServerUp(true);
-        App.Run("wait 3");
-    }
-
-    /// <summary>The trial book's AR view.</summary>
-    public static void TrialAR(Action<DataLocal.data> settings = null)
-    {
-        BookList(s => { s.tryUse = true; settings?.Invoke(s); });
-        App.Run("click 1/OnclickEnter", "wait 3");
-    }
-
     static bool In<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Any();
     static WebViewObject Web() => UnityEngine.Object.FindObjectsOfType<WebViewObject>().Single();
     static string Notice() => App.Find("Explain")?.GetComponentInChildren<Text>().text;
@@ -32,7 +14,7 @@ public class BookTests
     [Fact]
     public void BookListEntersTheTrialOpensTheShopAndUpdatesABook()
     {
-        BookList();
+        App.BookList();
         Assert.NotNull(App.Find("1/OnclickEnter"));
         Assert.NotNull(App.Find("2/OnclickDownload"));
         App.Run("click 3/OnclickEnter");
@@ -67,7 +49,7 @@ public class BookTests
     [Fact]
     public void AFailedDownloadShowsTheRetryNoticeAndIsFetchedAgain()
     {
-        BookList(s => s.firstUse = true);
+        App.BookList(s => s.firstUse = true);
         string file = Path.Combine(App.Data, "b002.assetbundle");
         File.Move(file, file + ".away");
         try
@@ -85,7 +67,7 @@ public class BookTests
     [Fact]
     public void AMissingDatasetLogsTheError()
     {
-        BookList(s => s.tryUse = true);
+        App.BookList(s => s.tryUse = true);
         File.Delete(Path.Combine(App.Persistent, "Test.xml"));
         App.Run("click 1/OnclickEnter", "wait 3");
         Assert.True(App.Logged("加载AR识别数据失败"));
