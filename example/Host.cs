@@ -115,10 +115,13 @@ public static class Host
         if (!go.activeInHierarchy) return;
         sb.Append(' ', depth * 2).Append(go.name);
         if (go.GetComponent<UIImage>() is UIImage image) sb.Append(" [image ").Append(image._ImageID).Append(image.enabled ? "]" : " hidden]");
+        if (go.GetComponent<Image>() is Image bar && bar.fillAmount < 1) sb.Append(" fill=").Append(bar.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         if (go.GetComponent<Text>() is Text text && text.text.Length > 0) sb.Append(" \"").Append(text.text).Append('"');
         if (go.GetComponent<InputField>() is InputField input) sb.Append(" input=\"").Append(input.text).Append('"');
         if (go.GetComponent<Button>() is Button button) sb.Append(button.enabled ? " (button)" : " (button off)");
-        if (go.GetComponent<WebViewObject>() is WebViewObject web && web.visible) sb.Append(" web=").Append(web.url);
+        if (go.GetComponent<Graphic>() is Graphic graphic && graphic.color.a < 1) sb.Append(" alpha=").Append(graphic.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+        if (go.GetComponent<WebViewObject>() is WebViewObject web && (web.visible || !string.IsNullOrEmpty(web.url)))
+            sb.Append(" web=").Append(web.url).Append(web.visible ? string.Empty : " hidden");
         sb.AppendLine();
         for (int i = 0; i < go.transform.childCount; i++) Show(sb, go.transform.GetChild(i).gameObject, depth + 1);
     }
