@@ -241,6 +241,9 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static bool buildingAsset;
+        static string pendingScene;
+        static AsyncOperation pendingLoad;
+        static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
         /// <summary>Builds an asset, such as a prefab: its objects stay out of the scene until instantiated.</summary>
         public static T BuildAsset<T>(Func<T> build)
@@ -249,9 +252,6 @@ namespace UnityEngine
             try { return build(); }
             finally { buildingAsset = false; }
         }
-        static string pendingScene;
-        static AsyncOperation pendingLoad;
-        static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
         public static IEnumerable<GameObject> Roots => roots.ToList();
         internal static IEnumerable<GameObject> Tree(GameObject g) =>
