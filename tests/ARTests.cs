@@ -10,8 +10,6 @@ public class ARTests
     static Transform ModelRoot => App.Find("ModelRoot").transform;
     static string[] Staged() => Enumerable.Range(0, ModelRoot.childCount).Select(i => ModelRoot.GetChild(i).name).ToArray();
     static string Name() => App.Find("btn.png/Text").GetComponent<Text>().text;
-    static int Image(string name) => App.Find(name).GetComponent<UIImage>()._ImageID;
-    static WebViewObject Web() => Object.FindObjectsOfType<WebViewObject>().Single();
 
     [Fact]
     public void AFoundCardShowsItsModelWhichATapStagesAndTheButtonsWorkOn()
@@ -33,7 +31,7 @@ public class ARTests
         Assert.Null(App.Find("appear(Clone)"));
         Assert.Null(App.Find("a029(Clone)"));
         Assert.Equal("老虎", Name());
-        Assert.Equal(3002, Image("OnclickDuoKa"));
+        Assert.Equal(3002, App.Image("OnclickDuoKa"));
         Assert.Same(App.Find("Camera2").GetComponent<Camera>(), MouseTouch.mSelect);
 
         App.Run("tap 512 384", "wait 0.2");
@@ -44,18 +42,18 @@ public class ARTests
 
         App.Run("click OnclickChange");
         Assert.Equal("Tiger", Name());
-        Assert.Equal(3028, Image("OnclickChange"));
+        Assert.Equal(3028, App.Image("OnclickChange"));
         App.Run("click OnclickChange");
         Assert.Equal("老虎", Name());
         App.Run("click OnclickSound");
-        Assert.Equal(3026, Image("OnclickSound"));
+        Assert.Equal(3026, App.Image("OnclickSound"));
         Assert.True(PrefabSetting.closeSound);
 
         App.Run("click ButtonParent/a027");
-        Assert.Equal("http://www.picturebook.example/baike/tiger.html", Web().url);
+        Assert.Equal("http://www.picturebook.example/baike/tiger.html", App.Web().url);
         Assert.Null(App.Find("ButtonParent"));
         App.Run("click OnclickBack");
-        Assert.False(Web().visible);
+        Assert.False(App.Web().visible);
         int named = App.Log.Count(l => l == "play a027.cName");
         App.Run("wait 3", "click btn.png");
         Assert.Equal(named + 1, App.Log.Count(l => l == "play a027.cName"));
@@ -63,7 +61,7 @@ public class ARTests
         App.Run("click OnclickDuoKa", "wait 0.1");
         Assert.Empty(Staged());
         Assert.NotNull(App.Find("a027/a027(Clone)"));
-        Assert.Equal(3025, Image("OnclickDuoKa"));
+        Assert.Equal(3025, App.Image("OnclickDuoKa"));
         App.Log.Clear();
         App.Run("click OnclickDuoKa");
         Assert.False(App.Logged("tick.wav"));
@@ -73,7 +71,7 @@ public class ARTests
         Assert.Equal(new[] { "a027(Clone)" }, Staged());
 
         App.Run("click OnclickBack", "wait 3");
-        Assert.True(Object.FindObjectsOfType<View_DownLoad>().Any());
+        Assert.True(App.In<View_DownLoad>());
     }
 
     [Fact]
@@ -139,11 +137,11 @@ public class ARTests
     {
         App.TrialAR();
         App.Run("wait 1200");
-        Assert.True(Object.FindObjectsOfType<View_EyeProtect>().Any());
+        Assert.True(App.In<View_EyeProtect>());
         Assert.True(App.Logged("play EyeProtect.mp3"));
         Assert.Null(App.Find("OnclickOver"));
         App.Run("wait 60", "click OnclickOver", "wait 3");
-        Assert.True(Object.FindObjectsOfType<View_AR>().Any());
+        Assert.True(App.In<View_AR>());
 
         App.TrialAR(s => s.protectOpent = false);
         App.Run("wait 1200");

@@ -10,11 +10,8 @@ public class AccountTests
     static int next = 13800000;
     readonly string Phone = "138" + next++;
 
-    static string Notice() => App.Find("Explain")?.GetComponentInChildren<Text>().text;
-    static int Image(string name) => App.Find(name).GetComponent<UIImage>()._ImageID;
     string Code() => App.Log.Last(l => l.StartsWith("[sms to " + Phone)).Split(' ').Last();
     static string Saved() => File.ReadAllText(Path.Combine(App.Persistent, "Setting.txt"));
-    static bool InBookList() => Object.FindObjectsOfType<View_DownLoad>().Any();
 
     /// <summary>An account made on the sign-in stand-in, as another device would make it; returns its token.</summary>
     string Register(string password)
@@ -36,9 +33,9 @@ public class AccountTests
     {
         App.StartAtMain();
         App.Run("click OnclickStart", "type Input(Clone)#1 138", "click OnclickGetCheck");
-        Assert.Equal("请输入手机号码", Notice());
+        Assert.Equal("请输入手机号码", App.Notice());
         App.Run("wait 4");
-        Assert.Null(Notice());
+        Assert.Null(App.Notice());
 
         App.Run("type Input(Clone)#1 " + Phone, "click OnclickGetCheck", "wait 1", "click OnclickGetCheck");
         Assert.Single(App.Log, l => l.StartsWith("[sms to"));
@@ -49,23 +46,23 @@ public class AccountTests
         Assert.Equal("获取验证码", App.Find("OnclickGetCheck").GetComponentInChildren<Text>().text);
 
         App.Run("type Input(Clone)#2 12345");
-        Assert.Equal(1114, Image("OnclickRegist"));
+        Assert.Equal(1114, App.Image("OnclickRegist"));
         App.Run("type Input(Clone)#3 12", "click OnclickRegist");
-        Assert.Equal(1115, Image("OnclickRegist"));
-        Assert.Equal("手机号和验证码不匹配", Notice());
+        Assert.Equal(1115, App.Image("OnclickRegist"));
+        Assert.Equal("手机号和验证码不匹配", App.Notice());
         App.Run("type Input(Clone)#3 " + (Code() == "1234" ? "4321" : "1234"), "click OnclickRegist");
-        Assert.Equal("请输入6-16位字符的密码", Notice());
+        Assert.Equal("请输入6-16位字符的密码", App.Notice());
         App.Run("type Input(Clone)#2", "type Input(Clone)#2 secret1");
         App.Run("click OnclickRegist");
-        Assert.Equal("手机号和验证码不匹配", Notice());
+        Assert.Equal("手机号和验证码不匹配", App.Notice());
         App.Run("type Input(Clone)#3 " + Code(), "click OnclickRegist", "wait 5");
-        Assert.True(InBookList());
+        Assert.True(App.In<View_DownLoad>());
         Assert.Contains("\"phone\":\"" + Phone + "\"", Saved());
 
         App.StartAtMain();
         App.Run("click OnclickStart", "type Input(Clone)#1 " + Phone, "click OnclickGetCheck", "type Input(Clone)#2 secret2");
         App.Run("type Input(Clone)#3 " + Code(), "click OnclickRegist");
-        Assert.Equal("该手机号已经被注册过", Notice());
+        Assert.Equal("该手机号已经被注册过", App.Notice());
     }
 
     [Fact]
@@ -76,19 +73,19 @@ public class AccountTests
         App.Run("click OnclickStart", "click OnclickToLogin");
         Assert.Equal(1117, App.Find("Regist").transform.GetChild(1).GetComponent<UIImage>()._ImageID);
         App.Run("type Input(Clone)#1 " + Phone, "type Input(Clone)#2 wrong12");
-        Assert.Equal(1120, Image("OnclcikLogin"));
+        Assert.Equal(1120, App.Image("OnclcikLogin"));
         App.Run("click OnclcikLogin");
-        Assert.Equal("账号和密码不匹配", Notice());
+        Assert.Equal("账号和密码不匹配", App.Notice());
 
         App.Run("click OnclickToGetPassword", "type Input(Clone)#1 " + Phone, "click OnclickGetCheck", "type Input(Clone)#2 secret9");
         App.Run("type Input(Clone)#3 " + (Code() == "1234" ? "4321" : "1234"), "click OnclickEnter");
-        Assert.Equal("手机号和验证码不匹配", Notice());
+        Assert.Equal("手机号和验证码不匹配", App.Notice());
         App.Run("type Input(Clone)#3 " + Code(), "click OnclickEnter", "wait 5");
-        Assert.True(InBookList());
+        Assert.True(App.In<View_DownLoad>());
 
         App.StartAtMain();
         App.Run("click OnclickStart", "click OnclickToLogin", "type Input(Clone)#1 " + Phone, "type Input(Clone)#2 secret9", "click OnclcikLogin", "wait 5");
-        Assert.True(InBookList());
+        Assert.True(App.In<View_DownLoad>());
         Assert.Contains(Phone, Saved());
 
         App.StartAtMain();
@@ -103,18 +100,18 @@ public class AccountTests
         string token = Register("secret1");
         App.StartAtMain(s => { s.phone = Phone; s.token = token; });
         App.Run("click OnclickStart", "wait 5");
-        Assert.True(InBookList());
+        Assert.True(App.In<View_DownLoad>());
         Assert.DoesNotContain(token, Saved());
 
         App.StartAtMain(s => { s.phone = Phone; s.token = token; });
         App.Run("click OnclickStart", "wait 0.2");
-        Assert.Equal("该账号在其他设备登录，请重新登录。如非本人操作，请修改密码", Notice());
+        Assert.Equal("该账号在其他设备登录，请重新登录。如非本人操作，请修改密码", App.Notice());
         Assert.NotNull(App.Find("OnclcikLogin"));
 
         App.StartAtMain(s => { s.phone = Phone; s.token = token; });
         App.ServerUp(false);
         App.Run("click OnclickStart", "wait 5");
         App.ServerUp(true);
-        Assert.True(InBookList());
+        Assert.True(App.In<View_DownLoad>());
     }
 }

@@ -97,6 +97,11 @@ public static class App
     }
 
     public static GameObject Find(string name) => GameObject.Find(name);
+    public static bool In<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Any();
+    public static WebViewObject Web() => UnityEngine.Object.FindObjectsOfType<WebViewObject>().Single();
+    public static int Image(string name) => Find(name).GetComponent<UIImage>()._ImageID;
+    /// <summary>The notice that shows now, if any.</summary>
+    public static string Notice() => Find("Explain")?.GetComponentInChildren<UnityEngine.UI.Text>().text;
 
     public static bool Logged(string text) { lock (Log) return Log.Any(l => l != null && l.Contains(text)); }
 

@@ -7,9 +7,6 @@ using Xunit;
 
 public class BookTests
 {
-    static bool In<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Any();
-    static WebViewObject Web() => UnityEngine.Object.FindObjectsOfType<WebViewObject>().Single();
-    static string Notice() => App.Find("Explain")?.GetComponentInChildren<Text>().text;
 
     [Fact]
     public void BookListEntersTheTrialOpensTheShopAndUpdatesABook()
@@ -18,18 +15,18 @@ public class BookTests
         Assert.NotNull(App.Find("1/OnclickEnter"));
         Assert.NotNull(App.Find("2/OnclickDownload"));
         App.Run("click 3/OnclickEnter");
-        Assert.Equal("http://www.shop.example/wap.html", Web().url);
-        Assert.True(Web().visible);
+        Assert.Equal("http://www.shop.example/wap.html", App.Web().url);
+        Assert.True(App.Web().visible);
         App.Run("click OnclickBack");
-        Assert.False(Web().visible);
+        Assert.False(App.Web().visible);
 
         App.Run("click 1/OnclickEnter");
         Assert.Equal(4011, App.Find("OnclickCloseLead").transform.parent.GetComponent<UIImage>()._ImageID);
         App.Run("click OnclickCloseLead", "click 1/OnclickEnter", "wait 3");
-        Assert.True(In<View_AR>());
+        Assert.True(App.In<View_AR>());
         Assert.Equal("Test.xml", ArLoadDataSet.loadName);
         App.Run("click OnclickBack", "wait 3");
-        Assert.True(In<View_DownLoad>());
+        Assert.True(App.In<View_DownLoad>());
 
         App.Run("click 2/OnclickDownload");
         Assert.Equal(4012, App.Find("OnclickAudio").transform.parent.GetComponent<UIImage>()._ImageID);
@@ -40,7 +37,7 @@ public class BookTests
         App.Run("click OnclickCloseLead", "wait 0.5");
         Assert.EndsWith("%", App.Find("2/OnclickDownload/Text").GetComponent<Text>().text);
         App.Run("wait 6");
-        Assert.True(In<View_AR>());
+        Assert.True(App.In<View_AR>());
         Assert.Equal("Book2.xml", ArLoadDataSet.loadName);
         Assert.True(File.Exists(Path.Combine(App.Persistent, "b002.assetbundle")));
         Assert.Equal(new[] { "b001", "b002" }, App.Find("ImageRoot").GetComponentsInChildren<ImageTargetBehaviour>().Select(t => t.name));
@@ -55,13 +52,13 @@ public class BookTests
         try
         {
             App.Run("click 2/OnclickDownload", "wait 3");
-            Assert.Equal("资源更新失败，请检查网络设置!", Notice());
-            Assert.True(In<View_DownLoad>());
+            Assert.Equal("资源更新失败，请检查网络设置!", App.Notice());
+            Assert.True(App.In<View_DownLoad>());
         }
         finally { File.Move(file + ".away", file); }
         App.Run("wait 6");
-        Assert.Null(Notice());
-        Assert.True(In<View_AR>());
+        Assert.Null(App.Notice());
+        Assert.True(App.In<View_AR>());
     }
 
     [Fact]

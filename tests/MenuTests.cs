@@ -6,7 +6,6 @@ using Xunit;
 
 public class MenuTests
 {
-    static int Image(string name) => App.Find(name).GetComponent<UIImage>()._ImageID;
     static bool On(string name) => App.Find(name).GetComponent<UIButton>().enabled;
 
     [Fact]
@@ -47,8 +46,8 @@ public class MenuTests
         App.StartAtMain();
         App.Run("click OnclickHelp", "click 1205");
         Assert.Equal(1205, App.Find("Help").transform.GetChild(3).GetComponent<UIImage>()._ImageID);
-        Assert.Equal(1212, Image("1205"));
-        Assert.Equal(1211, Image("1202"));
+        Assert.Equal(1212, App.Image("1205"));
+        Assert.Equal(1211, App.Image("1202"));
         App.Log.Clear();
         App.Run("click 1205");
         Assert.False(App.Logged("tick.wav"));
@@ -66,7 +65,7 @@ public class MenuTests
         Assert.Contains("\"musicOpen\":false", saved);
         Assert.Contains("\"protectOpent\":false", saved);
         Assert.Contains("\"sourOpen\":false", saved);
-        Assert.Equal(1132, Image("OnclickMusic"));
+        Assert.Equal(1132, App.Image("OnclickMusic"));
         Assert.Equal(0, App.Find("Manage").GetComponent<AudioSource>().volume);
 
         App.StartAtMain(s => s.musicOpen = false);

@@ -6,9 +6,7 @@ using Xunit;
 
 public class ScreenTests
 {
-    static WebViewObject Web() => Object.FindObjectsOfType<WebViewObject>().Single();
     static int Image(GameObject go) => go.GetComponent<UIImage>()._ImageID;
-    static bool In<T>() where T : Object => Object.FindObjectsOfType<T>().Any();
 
     [Fact]
     public void AnimationListOpensAnEntryInTheWebViewAndGoesBack()
@@ -19,14 +17,14 @@ public class ScreenTests
         Assert.Equal(27, grid.transform.childCount);
         Assert.Equal("动画27", grid.transform.GetChild(26).GetComponentInChildren<Text>().text);
         App.Run("click 6105");
-        Assert.True(Web().visible);
-        Assert.Equal("http://www.picturebook.example/video/5.html", Web().url);
+        Assert.True(App.Web().visible);
+        Assert.Equal("http://www.picturebook.example/video/5.html", App.Web().url);
         Assert.Null(App.Find("Grid"));
         App.Run("click OnlickBack");
-        Assert.False(Web().visible);
+        Assert.False(App.Web().visible);
         Assert.NotNull(App.Find("Grid"));
         App.Run("click OnlickBack", "wait 2");
-        Assert.True(In<View_Main>());
+        Assert.True(App.In<View_Main>());
     }
 
     [Fact]
@@ -48,11 +46,11 @@ public class ScreenTests
         Assert.Equal(2, App.Find("Grid").transform.childCount);
 
         App.Run("click 7106");
-        Assert.Equal("http://www.picturebook.example/baike/dolphin.html", Web().url);
+        Assert.Equal("http://www.picturebook.example/baike/dolphin.html", App.Web().url);
         App.Run("click OnclickBack");
-        Assert.False(Web().visible);
+        Assert.False(App.Web().visible);
         App.Run("click OnclickBack", "wait 2");
-        Assert.True(In<View_Main>());
+        Assert.True(App.In<View_Main>());
     }
 
     [Fact]
@@ -106,6 +104,6 @@ public class ScreenTests
         Assert.NotNull(App.Find("Over").GetComponentsInChildren<UIImage>().FirstOrDefault(s => s._ImageID == 5007));
         Assert.True(App.Logged("play GameEnd3.mp3"));
         App.Run("click OnclickGoBack", "wait 2");
-        Assert.True(In<View_Main>());
+        Assert.True(App.In<View_Main>());
     }
 }

@@ -8,8 +8,6 @@ using Xunit;
 public class UpdateTests
 {
     static string Local(string name) => Path.Combine(App.Persistent, name);
-    static string Notice() => App.Find("Explain")?.GetComponentInChildren<Text>().text;
-    static bool AtMain() => UnityEngine.Object.FindObjectsOfType<View_Main>().Any();
 
     [Fact]
     public void RestartFetchesChangedFilesOnlyAndRemovesStaleOnes()
@@ -21,7 +19,7 @@ public class UpdateTests
         File.SetLastWriteTime(Local("Magic.mp3"), old);
         App.Restart();
         App.Run("wait 15");
-        Assert.True(AtMain());
+        Assert.True(App.In<View_Main>());
         Assert.Equal(File.ReadAllBytes(Path.Combine(App.Data, "tick.wav")), File.ReadAllBytes(Local("tick.wav")));
         Assert.False(File.Exists(Local("stale.png")));
         Assert.True(File.Exists(Local("Setting.txt")));
@@ -53,11 +51,11 @@ public class UpdateTests
             Assert.Equal(-3584, banner.localPosition.x, 1);
             App.Run("wait 8");
             Assert.Equal(-2560, banner.localPosition.x, 1);
-            Assert.Equal("资源更新失败，请检查网络设置!", Notice());
+            Assert.Equal("资源更新失败，请检查网络设置!", App.Notice());
         }
         finally { File.Move(file + ".away", file); }
         App.Run("wait 10");
-        Assert.True(AtMain());
+        Assert.True(App.In<View_Main>());
     }
 
     [Fact]
@@ -66,19 +64,19 @@ public class UpdateTests
         App.ServerUp(false);
         App.Start(false);
         App.Run("wait 5");
-        Assert.Equal("世界上最遥远的距离就是没网,请检查网络设置!", Notice());
+        Assert.Equal("世界上最遥远的距离就是没网,请检查网络设置!", App.Notice());
         App.ServerUp(true);
         App.Run("wait 1.6");
-        Assert.Null(Notice());
+        Assert.Null(App.Notice());
         App.Run("wait 30");
-        Assert.True(AtMain());
+        Assert.True(App.In<View_Main>());
 
         App.StartAtMain(s => s.phone = "13900000000");
         App.ServerUp(false);
         App.Restart();
         App.Run("wait 5");
         App.ServerUp(true);
-        Assert.True(AtMain());
+        Assert.True(App.In<View_Main>());
         Assert.True(DataLocal._sole.isNoNetWork);
     }
 
@@ -95,7 +93,7 @@ public class UpdateTests
         Assert.InRange(loaded, 1, 2);
         App.Run("wait 1");
         Assert.NotNull(AssetManage._sole.GetAsset("card.png"));
-        Assert.True(UnityEngine.Object.FindObjectsOfType<View_Book>().Any());
+        Assert.True(App.In<View_Book>());
         App.Run("click OnclickBack", "wait 1");
         Assert.Null(AssetManage._sole.GetAsset("card.png"));
     }
