@@ -22,7 +22,8 @@ public class ArLoadDataSet : MonoBehaviour
             tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
             if (tracker == null)
                 return;
-            this.mDataset = tracker.CreateDataSet();
+            if (mDataset == null)
+                this.mDataset = tracker.CreateDataSet();
             if (mDataset.Load(dataPath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE))
             {
                 //开启资源包识别

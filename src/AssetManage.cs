@@ -17,6 +17,10 @@ public class AssetManage : MonoBase {
     /// </summary>
     List<string> mNames = new List<string>();
     /// <summary>
+    /// 加载中的资源
+    /// </summary>
+    List<string> mLoading = new List<string>();
+    /// <summary>
     /// 加载计数，用于计算同一时间内加载资源的数量
     /// </summary>
     int m_LoadCount = 0;
@@ -38,7 +42,7 @@ public class AssetManage : MonoBase {
     /// <param name="name"></param>
     public void AddAsset(string name)
     {
-        if (mAssets.ContainsKey(name) || mNames.Contains(name))
+        if (mAssets.ContainsKey(name) || mNames.Contains(name) || mLoading.Contains(name))
             return;
         mNames.Add(name);
         this.enabled = true;
@@ -88,6 +92,7 @@ public class AssetManage : MonoBase {
                 BackObject bo = new BackObject(LoadEnd);
                 bo.mString = mNames[0];
                 m_LoadCount++;
+                mLoading.Add(bo.mString);
                 base.LoadFromPersistent(bo.mString, bo);
             }
             mNames.RemoveAt(0);
@@ -120,5 +125,6 @@ public class AssetManage : MonoBase {
 
         value = (float)mAssets.Count / (float)(mAssets.Count + mNames.Count);
         m_LoadCount--;
+        mLoading.Remove(bo.mString);
     }
 }

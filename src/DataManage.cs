@@ -94,6 +94,7 @@ public class  DataManage
 		XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/"+fileName);
 		XmlSerializer serializer = new XmlSerializer(typeof(T));
         T v = (T)(object)serializer.Deserialize(reader);      
+		reader.Close();
 		return v;
 	}
 	public DataSound GetDataSound(int id)

@@ -138,6 +138,7 @@ public class DownLoad : MonoBase
         XmlReader reader1 = XmlReader.Create(Application.persistentDataPath + "/" + "Version.xml");
         XmlSerializer serialize1 = new XmlSerializer(typeof(List<FileData>));
         ServerFiles = (List<FileData>)serialize1.Deserialize(reader1);
+        reader1.Close();
         DeleteLocalFile();//删除本地无用文件
         FileConpare();
     }

@@ -41,7 +41,7 @@ public class HttpManage : MonoBehaviour
         {
             CallError(w);
         }
-        else if (CallBack != null)
+        else if (CallBack != null && w.error == null)
         {
             CallBack(w);
         }

@@ -26,7 +26,7 @@ public class SoundManage : MonoBase
 
 	private void Remove(GameObject go)
 	{
-		for (int i = 0; i < mList.Count; i++)
+		for (int i = mList.Count - 1; i >= 0; i--)
 		{
 			if (mList[i] == null)
 			{

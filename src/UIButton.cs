@@ -66,6 +66,7 @@ public class UIButton : Button  {
 				mImage.Set(value, mSize);
 				targetGraphic = this.image;
 			}else{
+				this.mImage = UIImage.Get(gameObject);
 				this.mImage._ImageID = value;
 			}
 			targetGraphic = mImage;
@@ -74,6 +75,7 @@ public class UIButton : Button  {
 			cb.pressedColor = new Color(0.8f, 0.8f, 0.8f, 1.0f);
 			cb.normalColor = Color.white;
 			cb.highlightedColor = new Color(1,1,1,1);
+			cb.disabledColor = Color.white;
 			cb.fadeDuration = 0.2f;
 			cb.colorMultiplier = 1;
 			colors = cb;

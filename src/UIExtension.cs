@@ -62,7 +62,7 @@ public class UIScroolDrag : ScrollRect
         base.OnBeginDrag(eventData);
         // Dragging stops auto-scrolling and any running page tween, so neither fights the user.
         Destroy(gameObject.GetComponent<GameTimer>());
-        Tween[] tw = GetComponentsInParent<Tween>();
+        Tween[] tw = GetComponentsInChildren<Tween>();
         foreach (var item in tw)
             Destroy(item);
     }
@@ -70,7 +70,7 @@ public class UIScroolDrag : ScrollRect
     {
         base.OnEndDrag(eventData);
         GameObject grid = transform.GetChild(0).gameObject;
-        Tween[] tw = GetComponentsInParent<Tween>();
+        Tween[] tw = GetComponentsInChildren<Tween>();
         foreach (var item in tw)
             Destroy(item);
         float x = grid.transform.localPosition.x;
@@ -111,7 +111,7 @@ public class UIScroolDrag : ScrollRect
                 m_moveMent = true;
             }
         }
-        Tween[] tw = GetComponentsInParent<Tween>();
+        Tween[] tw = GetComponentsInChildren<Tween>();
         foreach (var item in tw)
             Destroy(item);
         Tween tw2 = grid.AddComponent<Tween>();

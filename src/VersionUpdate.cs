@@ -124,6 +124,7 @@ public class VersionUpdate : MonoBase
         XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/Version.xml");
         XmlSerializer serializer = new XmlSerializer(typeof(List<FileData>));
         ServerFiles = (List<FileData>)serializer.Deserialize(reader);
+        reader.Close();
 
 		DeleteLocalFile();
 

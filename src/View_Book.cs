@@ -90,7 +90,7 @@ public class View_Book : MonoBase
 		mGrid.transform.localPosition = new Vector3 (0, -178 * yScale,0);
 		DestroyChild (mGrid.gameObject);
 		List<int> list = DataManage._sole.GetImageIdForTag (tag);
-		mGrid.GetComponent<RectTransform> ().sizeDelta = new Vector2 (1024 * xScale, yScale * 239 * list.Count / 5f + 1);
+		mGrid.GetComponent<RectTransform> ().sizeDelta = new Vector2 (1024 * xScale, yScale * 239 * Mathf.Ceil(list.Count / 5f) + 1);
 		foreach (var item in list) {
 			UIButton btn = CreateButton(mGrid.gameObject,7004);
 			btn._ImageId = item;

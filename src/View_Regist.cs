@@ -21,8 +21,8 @@ public class View_Regist : MonoBase {
 	GameObject explain;
 
 	/// <summary>
-	/// Seconds left on the code countdown; 60 also means no countdown is running, and
-	/// OnclickGetCheck relies on that.
+	/// Seconds left on the code countdown, 60 while none runs and before its first tick.
+	/// OnclickGetCheck tells a running countdown by its timer on the dialog.
 	/// </summary>
 	int num=60;
 
@@ -212,14 +212,17 @@ public class View_Regist : MonoBase {
 
 	/// <summary>
 	/// Counts down once per timer tick; at 0 it removes the timer, restores the label and sets num
-	/// back to 60 so a new code can be requested.
+	/// back to 60 so a new code can be requested. The timer sits on the dialog, so switching forms
+	/// does not stop it; the login form has no label.
 	/// </summary>
 	void CheckLost(GameObject go){
 		num--;
-		this.time.text = num.ToString () + "s";
+		if (this.time != null)
+			this.time.text = num.ToString () + "s";
 		if (num == 0) {
 			Destroy (go.GetComponent<GameTimer>());
-			this.time.text="获取验证码";
+			if (this.time != null)
+				this.time.text="获取验证码";
 			num = 60;
 		}
 	}
@@ -229,12 +232,12 @@ public class View_Regist : MonoBase {
 			CreateExplain ("请输入手机号码");
 			return;
 		}
-		// Ignores taps while a countdown is running.
-		if (num != 60) {
+		// Ignores taps while a countdown is running, from its first second on.
+		if (GetComponent<GameTimer> () != null) {
 			return;
 		}
 		Manage._sole.mSound.PlaySound ("tick.wav");
-		GameTimer.AddGameTime (this.time.gameObject,1,false,60,CheckLost);
+		GameTimer.AddGameTime (this.gameObject,1,false,60,CheckLost);
 		this.time.text = "60s";
 		// The body is the bare phone text, not JSON. No success callback is given, so only
 		// failures are logged.

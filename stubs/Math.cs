@@ -118,6 +118,7 @@ namespace UnityEngine
     {
         public const float Deg2Rad = MathF.PI / 180;
         public static float Abs(float f) => MathF.Abs(f);
+        public static float Ceil(float f) => MathF.Ceiling(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
     }

@@ -154,7 +154,7 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor;
+        public Color normalColor, highlightedColor, pressedColor, disabledColor;
         public float colorMultiplier, fadeDuration;
         public static ColorBlock defaultColorBlock => new ColorBlock
         {

@@ -37,13 +37,15 @@ public class AccountTests
         App.Run("wait 4");
         Assert.Null(App.Notice());
 
-        App.Run("type Input(Clone)#1 " + Phone, "click OnclickGetCheck", "wait 1", "click OnclickGetCheck");
+        App.Run("type Input(Clone)#1 " + Phone, "click OnclickGetCheck", "click OnclickGetCheck", "wait 1");
         Assert.Single(App.Log, l => l.StartsWith("[sms to"));
         Assert.Equal("59s", App.Find("OnclickGetCheck").GetComponentInChildren<Text>().text);
-        App.Run("wait 29");
+        App.Run("click OnclickToLogin", "wait 14", "click OnclickToRegist", "wait 15");
         Assert.Equal("30s", App.Find("OnclickGetCheck").GetComponentInChildren<Text>().text);
         App.Run("wait 30");
         Assert.Equal("获取验证码", App.Find("OnclickGetCheck").GetComponentInChildren<Text>().text);
+        App.Run("type Input(Clone)#1 " + Phone, "click OnclickGetCheck");
+        Assert.Equal(2, App.Log.Count(l => l.StartsWith("[sms to")));
 
         App.Run("type Input(Clone)#2 12345");
         Assert.Equal(1114, App.Image("OnclickRegist"));

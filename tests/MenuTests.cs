@@ -38,6 +38,12 @@ public class MenuTests
 
         App.Run("click OnclickAnimation", "wait 2");
         Assert.NotNull(Object.FindObjectsOfType<View_Animation>().FirstOrDefault());
+
+        var image = new GameObject("Button").AddComponent<UIImage>();
+        var button = image.gameObject.AddComponent<UIButton>();
+        button.targetGraphic = image;
+        button._ImageId = 1002;
+        Assert.Equal(1002, image._ImageID);
     }
 
     [Fact]

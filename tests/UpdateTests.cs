@@ -96,5 +96,13 @@ public class UpdateTests
         Assert.True(App.In<View_Book>());
         App.Run("click OnclickBack", "wait 1");
         Assert.Null(AssetManage._sole.GetAsset("card.png"));
+
+        App.Log.Clear();
+        AssetManage._sole.AddAsset("card.png");
+        Engine.Frame();
+        AssetManage._sole.AddAsset("card.png");
+        App.Run("wait 1");
+        Assert.Single(App.Log, l => l == "card.png");
+        Assert.False(App.Logged("Exception"));
     }
 }
