@@ -127,7 +127,7 @@ public class Ar_mono : MonoBase
     {
         Action<GameObject> act = (x1) =>
         {
-            m_preview = Instantiate(x1) as GameObject;
+            m_preview = Instantiate(x1);
             if (mInMain)
                 m_preview.transform.parent = this.transform;
             else
@@ -154,7 +154,7 @@ public class Ar_mono : MonoBase
     {
         Action<GameObject> act = (x1) =>
         {
-            baseModel = Instantiate(x1) as GameObject;
+            baseModel = Instantiate(x1);
             baseModel.transform.parent = GameObject.Find("ModelRoot").transform;
             baseModel.transform.localPosition = Vector3.zero;
             //shader替换
@@ -171,7 +171,7 @@ public class Ar_mono : MonoBase
     {
         Action<GameObject> act = (x1) =>
         {
-            GameObject effect = Instantiate(x1) as GameObject;
+            GameObject effect = Instantiate(x1);
             effect.transform.parent = GameObject.Find("Camera2").transform;
             effect.transform.localPosition = new Vector3(0, 0, 10);
             effect.transform.localScale = Vector3.one;

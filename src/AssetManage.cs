@@ -123,7 +123,7 @@ public class AssetManage : MonoBase {
                 mAssets.Add(bo.mString, bo.w.texture);
             }
 
-        value = (float)mAssets.Count / (float)(mAssets.Count + mNames.Count);
+        value = (float)mAssets.Count / (mAssets.Count + mNames.Count);
         m_LoadCount--;
         mLoading.Remove(bo.mString);
     }

@@ -93,7 +93,7 @@ public class  DataManage
     {
 		XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/"+fileName);
 		XmlSerializer serializer = new XmlSerializer(typeof(T));
-        T v = (T)(object)serializer.Deserialize(reader);      
+        T v = (T)serializer.Deserialize(reader);      
 		reader.Close();
 		return v;
 	}

@@ -219,7 +219,6 @@ public class DownLoad : MonoBase
         }
 
         File.WriteAllBytes(Application.persistentDataPath + "/" + select.Name, w.bytes);
-        w = null;
 
         mValue = (float)(count - UpdateQue.Count) / count;
         slider.mMax = mValue;

@@ -229,13 +229,8 @@ public class MonoBase : MonoBehaviour
         // Width grows with the text length plus two characters' margin, for example 10 characters
         // at yScale 1 gives 12 × 24 = 288.
         obj.rectTransform.sizeDelta = new Vector2((str.Length + 2) * (int)(24 * yScale) , 46);
-        GameTimer.TimeEnd te = (go) =>
-        {
-            Destroy(go);
-            return;
-        };
         // The notice removes itself after t seconds, 3 by default.
-        GameTimer.AddGameTime(obj.gameObject, t, false, 0, te);
+        GameTimer.AddGameTime(obj.gameObject, t, false, 0, (go) => Destroy(go));
         CreateText(obj.gameObject, str, (int)(24 * yScale), Vector3.zero, obj.rectTransform.sizeDelta, Color.white);
         return obj.gameObject;
     }

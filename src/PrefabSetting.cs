@@ -30,8 +30,7 @@ public class PrefabSetting : MonoBehaviour {
         else
             mNameSource.clip = eName;
         mNameSource.Play();
-        GameObject ob = this.gameObject;
-        ob.AddComponent<InputTrigger>().mClickGameObject = OnclickModel;
+        this.gameObject.AddComponent<InputTrigger>().mClickGameObject = OnclickModel;
 	}
 
     public void SetDeleget(System.Action<int> act)

@@ -197,7 +197,6 @@ public class View_AR :MonoBase
             return;
         if (baike != null)
 			Destroy(baike);
-        baike = null;
         baike = CreateButton(mButtonParent,1005,OnclickBaiKe).gameObject;
         baike.transform.localPosition = new Vector3(-446 * xScale,58 * yScale,0);
         duoka.GetComponent<UIImage>()._ImageID = 3002;
@@ -215,7 +214,6 @@ public class View_AR :MonoBase
 		mText.SetAllDirty ();
     }
 	private void OnclickName(GameObject go){
-		GameObject obj = GameObject.Find ("ModelRoot").GetComponentInChildren<PrefabSetting> ().gameObject;
-		obj.GetComponent<PrefabSetting> ().PlayName ();
+		GameObject.Find ("ModelRoot").GetComponentInChildren<PrefabSetting> ().PlayName ();
 	}
 }

@@ -57,8 +57,7 @@ public class View_Animation : MonoBase
 		Manage._sole.mSound.PlaySound ();
 		int id = int.Parse(EventSystem.current.currentSelectedGameObject.name);
 		DataImage data = DataManage._sole.GetDataImage (id);
-		string url = data.url;
-		StartCoroutine (OpenWebView(url));
+		StartCoroutine (OpenWebView(data.url));
 	}
 	IEnumerator OpenWebView(string url)
 	{

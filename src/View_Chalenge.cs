@@ -39,10 +39,9 @@ public class View_Chalenge : MonoBase
     {
         if (!isStart)
         {
-            string ID = DataManage._sole.GetArKeyForName(mName.text);
-            ID = "S" + ID + "01.mp3";
+            string sound = "S" + DataManage._sole.GetArKeyForName(mName.text) + "01.mp3";
             Destroy(mName.transform.parent.GetComponent<AudioSource>());
-            Manage._sole.mSound.PlaySoundForGameObject(mName.transform.parent.gameObject, ID);
+            Manage._sole.mSound.PlaySoundForGameObject(mName.transform.parent.gameObject, sound);
         }
         isStart = true;
         GameTimer.AddGameTime(gameObject, 1, false, 60, TimeBack);
@@ -82,8 +81,7 @@ public class View_Chalenge : MonoBase
             CreateText(go, (i + 1).ToString(), 24, Vector3.zero, new Vector2(36, 36), Color.white);
         }
 
-        GameObject Grid = CreateChild(tipChallenge.gameObject, new Vector3(30, 50, 0), "Grid", 0);
-        mGrid = Grid.gameObject.AddComponent<GridLayoutGroup>();
+        mGrid = CreateChild(tipChallenge.gameObject, new Vector3(30, 50, 0), "Grid", 0).AddComponent<GridLayoutGroup>();
         {
             mGrid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
             mGrid.constraintCount = 2;
@@ -164,12 +162,11 @@ public class View_Chalenge : MonoBase
         {
             return;
         }
-        string ID = DataManage._sole.GetArKeyForName(mName.text);
-        ID = "S" + ID + "01.mp3";
+        string sound = "S" + DataManage._sole.GetArKeyForName(mName.text) + "01.mp3";
         // Any AudioSource left on the name button is removed first, so OnclickName does not treat
         // the new word as still playing.
         Destroy(mName.transform.parent.GetComponent<AudioSource>());
-        Manage._sole.mSound.PlaySoundForGameObject(mName.transform.parent.gameObject, ID);
+        Manage._sole.mSound.PlaySoundForGameObject(mName.transform.parent.gameObject, sound);
     }
 
     void UpdateIndex()
@@ -231,14 +228,13 @@ public class View_Chalenge : MonoBase
     private void OnclickName(GameObject go)
     {
 
-        string ID = DataManage._sole.GetArKeyForName(mName.text);
-        ID = "S" + ID + "01.mp3";
+        string sound = "S" + DataManage._sole.GetArKeyForName(mName.text) + "01.mp3";
         // A tap on the name does nothing while the button still has an AudioSource.
         if (mName.transform.parent.GetComponent<AudioSource>() != null)
         {
             return;
         }
-        Manage._sole.mSound.PlaySoundForGameObject(mName.transform.parent.gameObject, ID);
+        Manage._sole.mSound.PlaySoundForGameObject(mName.transform.parent.gameObject, sound);
     }
 
     private void Over()

@@ -36,9 +36,7 @@ public class View_DownLoad : MonoBase
         foreach (var item in ids)
         {
             DataDownLoad data = DataManage._sole.GetDataDownLoad(item);
-            Vector3 p = new Vector3(positions[count].x, positions[count].y, positions[count].z);
-
-            DownLoad dw = CreateChild(parent2, p, data.id.ToString()).AddComponent<DownLoad>();
+            DownLoad dw = CreateChild(parent2, positions[count], data.id.ToString()).AddComponent<DownLoad>();
             dw.downLoadId = data.id;
             dw.mOpenWeb = OpenWeb;
             count++;

@@ -61,15 +61,13 @@ public class View_Main : MonoBase
 	void OnclickHelp(GameObject go)
 	{
 		Manage._sole.mSound.PlaySound ("tick.wav");
-		GameObject registChild=CreateChild (gameObject, Vector3.zero, "Help");
-		registChild.AddComponent<View_Help> ();
+		CreateChild (gameObject, Vector3.zero, "Help").AddComponent<View_Help> ();
 	}
 
 	void OnclickSetting(GameObject go)
 	{
 		Manage._sole.mSound.PlaySound ("tick.wav");
-		GameObject registChild=CreateChild (gameObject, Vector3.zero, "Setting");
-		registChild.AddComponent<View_Setting> ();
+		CreateChild (gameObject, Vector3.zero, "Setting").AddComponent<View_Setting> ();
 	}
 
 	void OnclickAnimation(GameObject go)
@@ -218,9 +216,7 @@ public class View_Main : MonoBase
 		jsonData ["mobile"] = DataLocal._sole.mData.phone;
 		jsonData ["token"] = DataLocal._sole.mData.token;
 
-		string token = jsonData.ToJson ();
-
-		Manage._sole.mHttp.Post ("http://www.picturebook.example/applogin.php", token, OnLoginBack,OnLoginError);
+		Manage._sole.mHttp.Post ("http://www.picturebook.example/applogin.php", jsonData.ToJson (), OnLoginBack,OnLoginError);
 	}
 
 	void OnLoginBack(WWW w)

@@ -144,7 +144,7 @@ public class View_Regist : MonoBase {
 	/// 160.5).
 	/// </summary>
 	GameObject CreateImput(int imageId,Vector3 position){
-		GameObject o = GameObject.Instantiate (prefab) as GameObject;
+		GameObject o = GameObject.Instantiate (prefab);
 		o.AddComponent<UIImage> ()._ImageID=imageId;
 		o.transform.SetParent (this.parent.transform);
 		o.transform.localScale = Vector3.one * yScale;
@@ -274,8 +274,7 @@ public class View_Regist : MonoBase {
 			sendData ["check"] = this.check.text;
 			sendData ["password"] = this.password.text;
 			Manage._sole.mSound.PlaySound ("tick.wav");
-			string tmp = LitJson.JsonMapper.ToJson (sendData);
-			Manage._sole.mHttp.Post ("https://www.coloring.example/appregister.php", tmp, RegistBack, RegistError);
+			Manage._sole.mHttp.Post ("https://www.coloring.example/appregister.php", LitJson.JsonMapper.ToJson (sendData), RegistBack, RegistError);
 		}
 	}
 	void RegistBack(WWW w){
@@ -329,8 +328,7 @@ public class View_Regist : MonoBase {
 			sendData ["mobile"] = this.phone.text;
 			sendData ["password"] = this.password.text;
 			Manage._sole.mSound.PlaySound ("tick.wav");
-			string tmp = LitJson.JsonMapper.ToJson (sendData);
-			Manage._sole.mHttp.Post ("https://www.coloring.example/applogin.php", tmp, LoginBack, LoginError);
+			Manage._sole.mHttp.Post ("https://www.coloring.example/applogin.php", LitJson.JsonMapper.ToJson (sendData), LoginBack, LoginError);
 		}
 	}
 	void LoginBack(WWW w){
@@ -390,8 +388,7 @@ public class View_Regist : MonoBase {
 			sendData ["check"] = this.check.text;
 			sendData ["password"] = this.password.text;
 			Manage._sole.mSound.PlaySound ("tick.wav");
-			string tmp = LitJson.JsonMapper.ToJson (sendData);
-			Manage._sole.mHttp.Post ("https://www.coloring.example/findpwd.php", tmp, FindPasswordBack, FindPasswordError);
+			Manage._sole.mHttp.Post ("https://www.coloring.example/findpwd.php", LitJson.JsonMapper.ToJson (sendData), FindPasswordBack, FindPasswordError);
 		}
 	}
 	void FindPasswordBack(WWW w){
