@@ -146,7 +146,7 @@ public class Ar_mono : MonoBase
                 item.material.shader = Shader.Find(item.material.shader.name);
             }
         };
-        StartCoroutine(LoadObjectFromAsssetBundle(back.mBundle, act));
+        StartCoroutine(LoadObjectFromAssetBundle(back.mBundle, act));
     }
 
     //底部加载完毕回调
@@ -164,7 +164,7 @@ public class Ar_mono : MonoBase
                 item.material.shader = Shader.Find(item.material.shader.name);
             }
         };
-        StartCoroutine(LoadObjectFromAsssetBundle(back.mBundle, act));
+        StartCoroutine(LoadObjectFromAssetBundle(back.mBundle, act));
     }
 
     void LoadEffect(BackObject back)
@@ -177,7 +177,7 @@ public class Ar_mono : MonoBase
             effect.transform.localScale = Vector3.one;
             GameTimer.AddGameTime(effect, 0.5f, false, 1, (x) => { Destroy(effect); });
         };
-        StartCoroutine(LoadObjectFromAsssetBundle(back.mBundle, act));
+        StartCoroutine(LoadObjectFromAssetBundle(back.mBundle, act));
     }
 
     /// <summary>

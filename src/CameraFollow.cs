@@ -44,7 +44,7 @@ public class CameraFollow : MonoBehaviour {
 		// receive drag, scroll and pinch.
 		this.IT = gameObject.AddComponent<InputTrigger>();
 		this.IT.mMove = OnTouchMove;
-		this.IT.mScrool = OnMouseScroll;
+		this.IT.mScroll = OnMouseScroll;
 		this.IT.mScale = OnScale;
 	}
 

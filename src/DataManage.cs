@@ -11,7 +11,7 @@ public class  DataManage
 		InitImage();
 		InitButton();
 		InitAr();
-		InitDownLoan();
+		InitDownLoad();
 	}
 	private static DataManage sole;
 	private Dictionary<int,DataImage> mImages = new Dictionary<int, DataImage>();
@@ -62,7 +62,7 @@ public class  DataManage
 		}
 	}
     
-    private void InitDownLoan()
+    private void InitDownLoad()
 	{
 		List<DataDownLoad> list = ReadXml<List<DataDownLoad>>("DataDownLoad.xml");
 		foreach (var button in list)
@@ -149,7 +149,7 @@ public class  DataManage
 		return mDown[id];
 	}
 
-    public List<string> GetArDownLoadFortTag(string Tag)
+    public List<string> GetArDownLoadForTag(string Tag)
     {
         List<string> list = new List<string>();
 

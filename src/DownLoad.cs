@@ -44,13 +44,13 @@ public class DownLoad : MonoBase
             {
                 isNext = true;
                 mIsbegin = true;
-                slider.Beging();
+                slider.Begin();
                 slider.value = CreateText(mDown.gameObject, "更新", 24, new Vector3(0, 15, 0), new Vector2(100, 32), Color.black);
                 if(!DataLocal._sole.mData.firstUse && DataManage._sole.GetDataDownLoad(downLoadId).xml != "Test.xml")
                 {
                     DataLocal._sole.mData.firstUse = true;
                     DataLocal._sole.Save();
-                    CreateFirestUse();
+                    CreateFirstUse();
                 }
             }
         }
@@ -89,7 +89,7 @@ public class DownLoad : MonoBase
         {
             DataLocal._sole.mData.firstUse = true;
             DataLocal._sole.Save();
-            CreateFirestUse();
+            CreateFirstUse();
             return;
         }
         Manage._sole.mScene._nextScene = "AR";
@@ -123,7 +123,7 @@ public class DownLoad : MonoBase
     void InitDownFile()
     {
         DataDownLoad did = DataManage._sole.GetDataDownLoad(downLoadId);
-        List<string> names = DataManage._sole.GetArDownLoadFortTag(did.tag);
+        List<string> names = DataManage._sole.GetArDownLoadForTag(did.tag);
         foreach (var item in names)
         {
             FileData fd = new FileData();
@@ -140,7 +140,7 @@ public class DownLoad : MonoBase
         ServerFiles = (List<FileData>)serialize1.Deserialize(reader1);
         reader1.Close();
         DeleteLocalFile();//删除本地无用文件
-        FileConpare();
+        FileCompare();
     }
 
     void UpdateInvoke()
@@ -173,7 +173,7 @@ public class DownLoad : MonoBase
     }
 
     //客户端文件比较，并加入需要更新的队列
-    void FileConpare()
+    void FileCompare()
     {
         foreach (var item in ServerFiles)
         {
@@ -249,7 +249,7 @@ public class DownLoad : MonoBase
         CreateButton(bottom, 4004, OnclickToTryUse);
     }
 
-    void CreateFirestUse()
+    void CreateFirstUse()
     {
         GameObject mask = CreateChild(gameObject.transform.parent.gameObject, Vector3.zero, "");
         Image img = mask.AddComponent<Image>();

@@ -17,7 +17,7 @@ public class GameTimer : MonoBehaviour {
 			if(mOnEnd != null){
 				mOnEnd(this.gameObject);
 			}
-			// With loop set, the timer repeats forever. Otherwise end runs loopNunber times; a
+			// With loop set, the timer repeats forever. Otherwise end runs loopNumber times; a
 			// count of 0 or less still runs it once.
 			if(mLoop || mLoopNumber>0){
 				mRemain = this.mLength;
@@ -31,7 +31,7 @@ public class GameTimer : MonoBehaviour {
 	/// Each call adds a new component. Destroying that component is the only way to stop the timer
 	/// early.
 	/// </summary>
-	public static GameTimer AddGameTime(GameObject go, float length, bool loop = false, int loopNunber = 1, TimeEnd end = null){
+	public static GameTimer AddGameTime(GameObject go, float length, bool loop = false, int loopNumber = 1, TimeEnd end = null){
 		GameTimer gt = go.AddComponent<GameTimer>();
 		gt.mLength = length;
 		gt.mOnEnd = end;
@@ -39,7 +39,7 @@ public class GameTimer : MonoBehaviour {
 		if(loop){
 			gt.mLoop = loop;
 		}else{
-			gt.mLoopNumber = loopNunber;
+			gt.mLoopNumber = loopNumber;
 		}
 		return gt;
 	}

@@ -58,7 +58,7 @@ public class InputTrigger : MonoBehaviour {
 	/// <summary>
 	/// 滚动
 	/// </summary>
-	public InputEvent mScrool;
+	public InputEvent mScroll;
 	/// <summary>
 	/// 双指触控
 	/// </summary>
@@ -118,8 +118,8 @@ public class InputTrigger : MonoBehaviour {
 	/// Dt.
 	/// </param>
 	private void Scroll(InputData dt){
-		if(mScrool != null){
-			mScrool(dt);
+		if(mScroll != null){
+			mScroll(dt);
 		}
 	}
 	/// <summary>

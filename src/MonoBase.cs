@@ -98,7 +98,7 @@ public class MonoBase : MonoBehaviour
         bo.mBundle = w.assetBundle;
         bo.callBack(bo);
     }
-    protected IEnumerator LoadObjectFromAsssetBundle(AssetBundle ab, Action<GameObject> callback)
+    protected IEnumerator LoadObjectFromAssetBundle(AssetBundle ab, Action<GameObject> callback)
     {
         AssetBundleRequest abr = ab.LoadAllAssetsAsync<GameObject>();
         yield return abr;
@@ -179,7 +179,7 @@ public class MonoBase : MonoBehaviour
         UIButton btn = go.AddComponent<UIButton>();
         btn._LayerGroup = db.group;
         btn._ImageId = db.imageId;
-        btn._Triger.mClick = action;
+        btn._Trigger.mClick = action;
         return btn;
     }
 

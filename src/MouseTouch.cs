@@ -12,7 +12,7 @@ public class MouseTouch : MonoBehaviour {
 	private Vector3 mousePosition ;
 	private GameTimer mTimer ;
 	private GameObject mClickTarget;
-	private GameObject mAccesTarget;
+	private GameObject mAccessTarget;
 
 	private float touchSpace;
 
@@ -23,7 +23,7 @@ public class MouseTouch : MonoBehaviour {
 		TouchUpdate();
 	}
 
-	private void MouseUpdata(){
+	private void MouseUpdate(){
 		if(Input.GetAxis("Mouse ScrollWheel") != 0){
 			float axis = Input.GetAxis("Mouse ScrollWheel");
 			SendEvent("Scroll" , new InputData(axis));
@@ -44,18 +44,18 @@ public class MouseTouch : MonoBehaviour {
 		RaycastHit hit;
 		Physics.Raycast(ray, out hit, 10000);
 		if(hit.collider != null){
-			if(mAccesTarget == null){
-				mAccesTarget = hit.collider.gameObject;
-				mAccesTarget.SendMessage("MouseAccess" , new InputData() , SendMessageOptions.DontRequireReceiver);
-			}else if(mAccesTarget != hit.collider.gameObject){
-				mAccesTarget.SendMessage("MouseExceed" , new InputData() , SendMessageOptions.DontRequireReceiver);
-				mAccesTarget = hit.collider.gameObject;
-				mAccesTarget.SendMessage("MouseAccess" , new InputData() , SendMessageOptions.DontRequireReceiver);
+			if(mAccessTarget == null){
+				mAccessTarget = hit.collider.gameObject;
+				mAccessTarget.SendMessage("MouseAccess" , new InputData() , SendMessageOptions.DontRequireReceiver);
+			}else if(mAccessTarget != hit.collider.gameObject){
+				mAccessTarget.SendMessage("MouseExceed" , new InputData() , SendMessageOptions.DontRequireReceiver);
+				mAccessTarget = hit.collider.gameObject;
+				mAccessTarget.SendMessage("MouseAccess" , new InputData() , SendMessageOptions.DontRequireReceiver);
 			}
 		}else{
-			if(mAccesTarget != null){
-				mAccesTarget.SendMessage("MouseExceed" , new InputData() , SendMessageOptions.DontRequireReceiver);
-				mAccesTarget = null;
+			if(mAccessTarget != null){
+				mAccessTarget.SendMessage("MouseExceed" , new InputData() , SendMessageOptions.DontRequireReceiver);
+				mAccessTarget = null;
 			}
 		}
 

@@ -116,11 +116,11 @@ public class SoundManage : MonoBase
 	    {
 	        return;
 	    }
-        LoadFromPersistent(name, new BackObject(playGameObjetSound,go));
+        LoadFromPersistent(name, new BackObject(playGameObjectSound,go));
 	}
 
 
-	void playGameObjetSound(BackObject bo)
+	void playGameObjectSound(BackObject bo)
 	{
         if (bo.mSource == null)
         {

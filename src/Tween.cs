@@ -19,7 +19,7 @@ public class Tween : MonoBehaviour {
 	private float mTime;
 	private float mBeginTime;
 	
-	private Vector3 mForm;
+	private Vector3 mFrom;
 	private Vector3 mTo;
 	
 	private TweenType mType;
@@ -33,7 +33,7 @@ public class Tween : MonoBehaviour {
 		this.mType = TweenType.Position;
 		this.mTime = time;
 		
-		this.mForm = from;
+		this.mFrom = from;
 		this.mTo = to;
 	}
 	
@@ -44,7 +44,7 @@ public class Tween : MonoBehaviour {
 		this.mType = TweenType.Rotation;
 		this.mTime = time;
 		
-		this.mForm = from;
+		this.mFrom = from;
 		this.mTo = to;
 	}
 	
@@ -55,7 +55,7 @@ public class Tween : MonoBehaviour {
 		this.mType = TweenType.Scale;
 		this.mTime = time;
 		
-		this.mForm = from;
+		this.mFrom = from;
 		this.mTo = to;
 	}
 	
@@ -99,7 +99,7 @@ public class Tween : MonoBehaviour {
 		float a = (Time.time - this.mBeginTime) /this.mTime;
 		// Slerp moves along an arc around the origin, not in a straight line, when from and to
 		// point in different directions.
-		gameObject.transform.localPosition = Vector3.Slerp(this.mForm, this.mTo, a);
+		gameObject.transform.localPosition = Vector3.Slerp(this.mFrom, this.mTo, a);
 		if(a >= 1){
 			if(onEnd != null){
 				onEnd();
@@ -111,7 +111,7 @@ public class Tween : MonoBehaviour {
 	private void UpdateRotation(){
 		float a = (Time.time - this.mBeginTime) /this.mTime;
 		// Euler angles are blended as plain vectors and only then turned into a rotation.
-		gameObject.transform.localRotation = Quaternion.Euler(Vector3.Slerp(this.mForm, this.mTo, a));
+		gameObject.transform.localRotation = Quaternion.Euler(Vector3.Slerp(this.mFrom, this.mTo, a));
 		if(a >= 1){
 			if(onEnd != null){
 				onEnd();
@@ -122,7 +122,7 @@ public class Tween : MonoBehaviour {
 	
 	private void UpdateScale(){
 		float a = (Time.time - this.mBeginTime) /this.mTime;
-		gameObject.transform.localScale= Vector3.Slerp(this.mForm, this.mTo, a);
+		gameObject.transform.localScale= Vector3.Slerp(this.mFrom, this.mTo, a);
 		if(a >= 1){
 			if(onEnd != null){
 				onEnd();

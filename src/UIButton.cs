@@ -14,7 +14,7 @@ public class UIButton : Button  {
 	UIImage mImage;
 	private Vector2 mSize;
 
-	public UITrigger _Triger{
+	public UITrigger _Trigger{
 		get{ return UITrigger.Get(gameObject);}
 	}
 	public int _LayerGroup{

@@ -33,7 +33,7 @@ public class UISlider : MonoBase
 		mFill.fillAmount = 0;
 	}
 
-	public void Beging()
+	public void Begin()
 	{
 		mBegin = true;
 	}

@@ -128,7 +128,7 @@ public class VersionUpdate : MonoBase
 
 		DeleteLocalFile();
 
-        FileConpare();
+        FileCompare();
 
         count = UpdateQue.Count;
 
@@ -193,7 +193,7 @@ public class VersionUpdate : MonoBase
         }
     }
 
-    void FileConpare()
+    void FileCompare()
     {
         foreach (FileData fi in ServerFiles)
         {

@@ -140,11 +140,11 @@ public class View_AR :MonoBase
     void OnclickCreateTexture(GameObject go)
     {
 		Manage._sole.mSound.PlaySound ();
-		GetScreenTexture (Application.persistentDataPath + "/photo.png", OnCreted);
+		GetScreenTexture (Application.persistentDataPath + "/photo.png", OnCreated);
 		Destroy (go.transform.parent.gameObject);
 
     }
-    void OnCreted()
+    void OnCreated()
     {
 		View_Share s = CreateChild (gameObject, Vector3.zero, "Parent3").AddComponent<View_Share> ();
 		s.mEnd = ShareEnd;

@@ -22,7 +22,7 @@ public class View_Active : MonoBase
 	}
 	void OnclickClose (GameObject go)
 	{
-		EasyCodeScanner.OnScannerMessage -= OnScanerMessage;
+		EasyCodeScanner.OnScannerMessage -= OnScannerMessage;
 		EasyCodeScanner.OnScannerEvent -= OnClosed;
 		CameraDevice.Instance.Start ();
 		Destroy (gameObject);
@@ -35,7 +35,7 @@ public class View_Active : MonoBase
 	}
 	void BeginActive(){
 		EasyCodeScanner.Initialize();
-		EasyCodeScanner.OnScannerMessage += OnScanerMessage;
+		EasyCodeScanner.OnScannerMessage += OnScannerMessage;
 		EasyCodeScanner.OnScannerEvent += OnClosed;
 		EasyCodeScanner.launchScanner (true, "正在扫描……", -1, true);
 	}
@@ -44,12 +44,12 @@ public class View_Active : MonoBase
 		if (str == "EVENT_CLOSED")
 		{
 			Destroy(gameObject);
-			EasyCodeScanner.OnScannerMessage -= OnScanerMessage;
+			EasyCodeScanner.OnScannerMessage -= OnScannerMessage;
 			EasyCodeScanner.OnScannerEvent -= OnClosed;
 			CameraDevice.Instance.Start();
 		}
 	}
-	void OnScanerMessage(string str){
+	void OnScannerMessage(string str){
 		WWWForm form = new WWWForm ();
 		form.AddField("verification_code",str);
 		form.AddField("device_id",SystemInfo.deviceUniqueIdentifier);

@@ -60,11 +60,11 @@ public class View_Regist : MonoBase {
 		this.CreateButton (this.parent, 1201, OnclickClose);
 		this.regist = this.CreateButton (this.parent, 1203, OnclickRegist);
 		this.CreateButton (this.parent, 1204, OnclickToLogin);
-		this.phone = this.CreateImput (1110, new Vector3 (0, 107, 0)).GetComponent<UIInput> ();
+		this.phone = this.CreateInput (1110, new Vector3 (0, 107, 0)).GetComponent<UIInput> ();
 		this.phone.contentType = UIInput.ContentType.IntegerNumber;
-		this.password = this.CreateImput (1111, new Vector3 (0,-78,0)).GetComponent<UIInput>();
+		this.password = this.CreateInput (1111, new Vector3 (0,-78,0)).GetComponent<UIInput>();
 		this.password.contentType = UIInput.ContentType.Password;
-		this.check = this.CreateImput (1112, new Vector3 (0, 15, 0)).GetComponent<UIInput> ();
+		this.check = this.CreateInput (1112, new Vector3 (0, 15, 0)).GetComponent<UIInput> ();
 		this.phone.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入手机号";
 		this.password.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入密码";
 		this.check.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入验证码";
@@ -92,9 +92,9 @@ public class View_Regist : MonoBase {
 		// CanLogin tells the login form apart by check being null, so it must be cleared here.
 		this.check = null;
 		this.top._ImageID = 1117;
-		this.phone = this.CreateImput (1110, new Vector3 (0, 107, 0)).GetComponent<UIInput> ();
+		this.phone = this.CreateInput (1110, new Vector3 (0, 107, 0)).GetComponent<UIInput> ();
 		this.phone.contentType = UIInput.ContentType.IntegerNumber;
-		this.password = this.CreateImput (1111, new Vector3 (0, 15, 0)).GetComponent<UIInput>();
+		this.password = this.CreateInput (1111, new Vector3 (0, 15, 0)).GetComponent<UIInput>();
 		this.password.contentType = UIInput.ContentType.Password;
 		this.phone.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入已验证手机号";
 		this.password.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入密码";
@@ -115,11 +115,11 @@ public class View_Regist : MonoBase {
 		this.top._ImageID = 1122;
 		this.CreateButton (this.parent, 1201, OnclickClose);
 		this.enter =this.CreateButton (parent,1401,OnclickEnter);
-		this.phone = this.CreateImput (1110, new Vector3 (0, 107, 0)).GetComponent<UIInput> ();
+		this.phone = this.CreateInput (1110, new Vector3 (0, 107, 0)).GetComponent<UIInput> ();
 		this.phone.contentType = UIInput.ContentType.IntegerNumber;
-		this.password = this.CreateImput (1111, new Vector3 (0,-78,0)).GetComponent<UIInput>();
+		this.password = this.CreateInput (1111, new Vector3 (0,-78,0)).GetComponent<UIInput>();
 		this.password.contentType = UIInput.ContentType.Password;
-		this.check = this.CreateImput (1112, new Vector3 (0, 15, 0)).GetComponent<UIInput> ();
+		this.check = this.CreateInput (1112, new Vector3 (0, 15, 0)).GetComponent<UIInput> ();
 		this.phone.transform.Find ("Placeholder").GetComponent<Text> ().text = "手机号(仅支持中国大陆号)";
 		this.password.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入6-16位新密码";
 		this.check.transform.Find ("Placeholder").GetComponent<Text> ().text = "请输入验证码";
@@ -143,7 +143,7 @@ public class View_Regist : MonoBase {
 	/// Both scale and position are multiplied by yScale; with yScale 1.5, (0, 107) lands at (0,
 	/// 160.5).
 	/// </summary>
-	GameObject CreateImput(int imageId,Vector3 position){
+	GameObject CreateInput(int imageId,Vector3 position){
 		GameObject o = GameObject.Instantiate (prefab);
 		o.AddComponent<UIImage> ()._ImageID=imageId;
 		o.transform.SetParent (this.parent.transform);
