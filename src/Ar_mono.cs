@@ -125,9 +125,9 @@ public class Ar_mono : MonoBase
     //模型加载完毕回调
     void LoadModelEnd(BackObject back)
     {
-        Action<GameObject> act = (x1) =>
+        Action<GameObject> act = (asset) =>
         {
-            m_preview = Instantiate(x1);
+            m_preview = Instantiate(asset);
             if (mInMain)
                 m_preview.transform.parent = this.transform;
             else
@@ -152,9 +152,9 @@ public class Ar_mono : MonoBase
     //底部加载完毕回调
     void LoadBaseEnd(BackObject back)
     {
-        Action<GameObject> act = (x1) =>
+        Action<GameObject> act = (asset) =>
         {
-            baseModel = Instantiate(x1);
+            baseModel = Instantiate(asset);
             baseModel.transform.parent = GameObject.Find("ModelRoot").transform;
             baseModel.transform.localPosition = Vector3.zero;
             //shader替换
@@ -169,9 +169,9 @@ public class Ar_mono : MonoBase
 
     void LoadEffect(BackObject back)
     {
-        Action<GameObject> act = (x1) =>
+        Action<GameObject> act = (asset) =>
         {
-            GameObject effect = Instantiate(x1);
+            GameObject effect = Instantiate(asset);
             effect.transform.parent = GameObject.Find("Camera2").transform;
             effect.transform.localPosition = new Vector3(0, 0, 10);
             effect.transform.localScale = Vector3.one;

@@ -56,36 +56,36 @@ public class  DataManage
     private void InitAr()
 	{
 		List<DataAr> list = ReadXml<List<DataAr>>("DataAr.xml");
-		foreach (var button in list)
+		foreach (var ar in list)
 		{
-			mAr.Add(button.name, button);
+			mAr.Add(ar.name, ar);
 		}
 	}
     
     private void InitDownLoad()
 	{
 		List<DataDownLoad> list = ReadXml<List<DataDownLoad>>("DataDownLoad.xml");
-		foreach (var button in list)
+		foreach (var down in list)
 		{
-			mDown.Add(button.id, button);
+			mDown.Add(down.id, down);
 		}
 	}
     
     private void InitSound()
 	{
 		List<DataSound> list = ReadXml<List<DataSound>>("dataButton.xml");
-		foreach (var button in list)
+		foreach (var sound in list)
 		{
-			mSound.Add(button.id, button);
+			mSound.Add(sound.id, sound);
 		}
 	}
   
     private void InitModel()
 	{
 		List<DataModel> list = ReadXml<List<DataModel>>("dataButton.xml");
-		foreach (var button in list)
+		foreach (var model in list)
 		{
-			mModel.Add(button.id, button);
+			mModel.Add(model.id, model);
 		}
 	}
 
@@ -149,13 +149,13 @@ public class  DataManage
 		return mDown[id];
 	}
 
-    public List<string> GetArDownLoadForTag(string Tag)
+    public List<string> GetArDownLoadForTag(string tag)
     {
         List<string> list = new List<string>();
 
         foreach (var key in mAr.Keys)
         {
-            if (mAr[key].tag == Tag)
+            if (mAr[key].tag == tag)
             {
                 list.Add(key);
             }

@@ -135,10 +135,10 @@ public class DownLoad : MonoBase
     //读取xml
     void ReadVersion()
     {
-        XmlReader reader1 = XmlReader.Create(Application.persistentDataPath + "/" + "Version.xml");
-        XmlSerializer serialize1 = new XmlSerializer(typeof(List<FileData>));
-        ServerFiles = (List<FileData>)serialize1.Deserialize(reader1);
-        reader1.Close();
+        XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + "Version.xml");
+        XmlSerializer serializer = new XmlSerializer(typeof(List<FileData>));
+        ServerFiles = (List<FileData>)serializer.Deserialize(reader);
+        reader.Close();
         DeleteLocalFile();//删除本地无用文件
         FileCompare();
     }

@@ -65,8 +65,8 @@ public class Tween : MonoBehaviour {
 		this.mType = TweenType.Color;
 		this.mTime = time;
 		this.mBeginTime = Time.time;
-		this.fc = from;
-		this.tc = to;
+		this.mFromColor = from;
+		this.mToColor = to;
 	}
 	
 	private void Update(){
@@ -131,13 +131,13 @@ public class Tween : MonoBehaviour {
 		}
 	}
 
-	private Color fc;
-	private Color tc;
+	private Color mFromColor;
+	private Color mToColor;
 	
 	private void UpdateColor(){
 		float a = (Time.time - this.mBeginTime) /this.mTime;
 		// Needs a UI Graphic on the same object.
-		gameObject.GetComponent<UnityEngine.UI.Graphic>().color = Color.Lerp(this.fc, this.tc, a);
+		gameObject.GetComponent<UnityEngine.UI.Graphic>().color = Color.Lerp(this.mFromColor, this.mToColor, a);
 		if(a >= 1){
 			if(onEnd != null){
 				onEnd();

@@ -176,17 +176,17 @@ public class VersionUpdate : MonoBase
     void DeleteLocalFile()
     {
         DirectoryInfo dic = new DirectoryInfo(Application.persistentDataPath);
-        FileInfo[] v=dic.GetFiles();
+        FileInfo[] files=dic.GetFiles();
 
-        List<string> sever = new List<string>();
+        List<string> names = new List<string>();
         foreach (FileData t in ServerFiles)
         {
-            sever.Add(t.Name);
+            names.Add(t.Name);
         }
 
-        foreach (FileInfo file in v)
+        foreach (FileInfo file in files)
         {
-            if (!sever.Contains(file.Name) && file.Name != "Version.xml" && file.Name != "Setting.txt")
+            if (!names.Contains(file.Name) && file.Name != "Version.xml" && file.Name != "Setting.txt")
             {
                 File.Delete(Application.persistentDataPath + "/" + file.Name);
             }

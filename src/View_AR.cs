@@ -32,16 +32,16 @@ public class View_AR :MonoBase
 	{
 		parent = CreateChild(gameObject,Vector3.zero,"Parent");
 
-        GameObject parent1 = CreateChild(parent, Vector3.zero, "ImageParent");
+        GameObject imageParent = CreateChild(parent, Vector3.zero, "ImageParent");
         mButtonParent = CreateChild(parent, Vector3.zero, "ButtonParent");
 		textParent = CreateImage (mButtonParent, 3004).gameObject;
-        CreateImage(parent1,1005);
-		CreateImage(parent1,3001);
-		CreateImage(parent1,1030);
+        CreateImage(imageParent,1005);
+		CreateImage(imageParent,3001);
+		CreateImage(imageParent,1030);
         CreateImage(mButtonParent, 3005);
 		textParent.AddComponent<UITrigger> ().mClick = OnclickName;
 		mText = CreateText (textParent, string.Empty, 56, Vector3.zero, new Vector2 (300, 100),Color.white);
-		CreateButton(parent1,3001,OnclickBack);
+		CreateButton(imageParent,3001,OnclickBack);
         CreateButton(mButtonParent,3002,OnclickChange);
         duoka = CreateButton(mButtonParent, 3004,OnclickDuoKa).gameObject;
 		CreateButton(mButtonParent,3005,OnclickCamera);
@@ -119,13 +119,13 @@ public class View_AR :MonoBase
     void OnclickCamera(GameObject go)
     {
 		Manage._sole.mSound.PlaySound ();
-		GameObject go1 = CreateChild (gameObject, Vector3.zero, "Parent2");
-        CreateImage(go1, 1005);
-        CreateImage(go1, 3001);
-		CreateImage(go1, 1030);
-		CreateImage(go1, 3010);
-		CreateButton(go1, 3001, OnclickCancelCamera);
-		CreateButton(go1, 3007, OnclickCreateTexture);
+		GameObject photoParent = CreateChild (gameObject, Vector3.zero, "Parent2");
+        CreateImage(photoParent, 1005);
+        CreateImage(photoParent, 3001);
+		CreateImage(photoParent, 1030);
+		CreateImage(photoParent, 3010);
+		CreateButton(photoParent, 3001, OnclickCancelCamera);
+		CreateButton(photoParent, 3007, OnclickCreateTexture);
 		if (Ar_mono.baseModel != null)
 			Ar_mono.baseModel.SetActive (false);
         parent.SetActive(false);

@@ -64,8 +64,8 @@ public class View_Chalenge : MonoBase
 
         UIImage tipChallenge = CreateImage(parent, 5021);
 
-        UIButton mNameParent = CreateButton(tipChallenge.gameObject, 5006, OnclickName);
-        mName = CreateText(mNameParent.gameObject, string.Empty, 36, Vector3.zero, new Vector2(200, 64), Color.black);
+        UIButton nameButton = CreateButton(tipChallenge.gameObject, 5006, OnclickName);
+        mName = CreateText(nameButton.gameObject, string.Empty, 36, Vector3.zero, new Vector2(200, 64), Color.black);
 
         IndexParent = CreateChild(tipChallenge.gameObject, new Vector3(-300, 230, 0), "IndexParent", 0).AddComponent<GridLayoutGroup>();
         {
@@ -248,24 +248,24 @@ public class View_Chalenge : MonoBase
 
         GameObject origin = CreateChild(overParent, new Vector3(0, 0, 0), "Origin", 0);
 
-        List<UIImage> l5 = new List<UIImage>();
-        l5.Add(CreateImage(origin, 5004));
-        l5.Add(CreateImage(origin, 5004));
-        l5.Add(CreateImage(origin, 5004));
-        l5.Add(CreateImage(origin, 5004));
-        l5.Add(CreateImage(origin, 5004));
+        List<UIImage> stars = new List<UIImage>();
+        stars.Add(CreateImage(origin, 5004));
+        stars.Add(CreateImage(origin, 5004));
+        stars.Add(CreateImage(origin, 5004));
+        stars.Add(CreateImage(origin, 5004));
+        stars.Add(CreateImage(origin, 5004));
 
-        l5[0].transform.localPosition = new Vector3(-164 * xScale, -103 * yScale, 1);
-        l5[1].transform.localPosition = new Vector3(-100 * xScale, -152 * yScale, 1);
-        l5[2].transform.localPosition = new Vector3(-15 * xScale, -168 * yScale, 1);
-        l5[3].transform.localPosition = new Vector3(71 * xScale, -152 * yScale, 1);
-        l5[4].transform.localPosition = new Vector3(137 * xScale, -97 * yScale, 1);
+        stars[0].transform.localPosition = new Vector3(-164 * xScale, -103 * yScale, 1);
+        stars[1].transform.localPosition = new Vector3(-100 * xScale, -152 * yScale, 1);
+        stars[2].transform.localPosition = new Vector3(-15 * xScale, -168 * yScale, 1);
+        stars[3].transform.localPosition = new Vector3(71 * xScale, -152 * yScale, 1);
+        stars[4].transform.localPosition = new Vector3(137 * xScale, -97 * yScale, 1);
 
-        l5[0].transform.localRotation = Quaternion.Euler(0, 0, 323);
-        l5[1].transform.localRotation = Quaternion.Euler(0, 0, 333);
-        l5[2].transform.localRotation = Quaternion.Euler(0, 0, 0);
-        l5[3].transform.localRotation = Quaternion.Euler(0, 0, 32);
-        l5[4].transform.localRotation = Quaternion.Euler(0, 0, 55);
+        stars[0].transform.localRotation = Quaternion.Euler(0, 0, 323);
+        stars[1].transform.localRotation = Quaternion.Euler(0, 0, 333);
+        stars[2].transform.localRotation = Quaternion.Euler(0, 0, 0);
+        stars[3].transform.localRotation = Quaternion.Euler(0, 0, 32);
+        stars[4].transform.localRotation = Quaternion.Euler(0, 0, 55);
 
         for (int i = 0; i < 5; i++)
         {
@@ -274,11 +274,11 @@ public class View_Chalenge : MonoBase
             // 0-2 are full, star 3 is half and star 4 is empty.
             if (rightCount >= (1 + i) * 2)
             {
-                img = CreateImage(l5[i].gameObject, 5006);
+                img = CreateImage(stars[i].gameObject, 5006);
             }
             else if (rightCount == i * 2 + 1)
             {
-                img = CreateImage(l5[i].gameObject, 5005);
+                img = CreateImage(stars[i].gameObject, 5005);
             }
 
             if (img == null)

@@ -6,10 +6,10 @@ using UnityEngine.UI;
 /// </summary>
 public class View_Share : MonoBase {
 	public System.Action mEnd;
-	Share dm;
+	Share share;
 	// Use this for initialization
 	void Start () {
-		dm = this.gameObject.AddComponent<Share> ();
+		share = this.gameObject.AddComponent<Share> ();
 		this.CreateImage (this.gameObject, 3012);
 		this.CreateImage (this.gameObject, 3013);
 		this.CreateImage (this.gameObject, 3016);
@@ -25,10 +25,10 @@ public class View_Share : MonoBase {
 	void OnclickToWeiBo(GameObject go){
 		// Shares the file at persistentDataPath/photo.png, not mPhoto, so that file must already
 		// be written.
-		this.dm.shareWeibo (Application.persistentDataPath + "/photo.png");
+		this.share.shareWeibo (Application.persistentDataPath + "/photo.png");
 	}
 	void OnclickToWeiXin(GameObject go){
-		this.dm.shareWechat (Application.persistentDataPath + "/photo.png");
+		this.share.shareWechat (Application.persistentDataPath + "/photo.png");
 	}
 	void OnclickCloseShare(GameObject go){
 		Manage._sole.mSound.PlaySound ("tick.wav");
