@@ -97,7 +97,7 @@ public class Ar_mono : MonoBase
                 }
             }
             model.transform.parent = GameObject.Find("ModelRoot").transform;
-            model.transform.localPosition = new Vector3(0, 0, 0);
+            model.transform.localPosition = Vector3.zero;
             model.transform.localScale = Vector3.one;
             model.transform.localRotation = Quaternion.identity;
             mInMain = false;
@@ -135,7 +135,7 @@ public class Ar_mono : MonoBase
                 m_preview.transform.parent = GameObject.Find("ModelRoot").transform;
                 model = m_preview;
             }
-            m_preview.transform.localPosition = new Vector3(0, 0, 0);
+            m_preview.transform.localPosition = Vector3.zero;
             m_preview.transform.localScale = Vector3.one;
             m_preview.transform.localRotation = Quaternion.identity;
             m_preview.GetComponent<PrefabSetting>().SetDeleget(OnclickCreate);
@@ -198,7 +198,7 @@ public class Ar_mono : MonoBase
         if (!m_isLost)
         {
             model.transform.parent = this.transform;
-            model.transform.localPosition = new Vector3(0, 0, 0);
+            model.transform.localPosition = Vector3.zero;
             model.transform.localScale = Vector3.one;
             model.transform.localRotation = Quaternion.identity;
             model.GetComponent<AudioSource>().Stop();

@@ -74,7 +74,7 @@ public class UIButton : Button  {
 			// Pressing darkens to 80%. Every other state shows the image unchanged.
 			cb.pressedColor = new Color(0.8f, 0.8f, 0.8f, 1.0f);
 			cb.normalColor = Color.white;
-			cb.highlightedColor = new Color(1,1,1,1);
+			cb.highlightedColor = Color.white;
 			cb.disabledColor = Color.white;
 			cb.fadeDuration = 0.2f;
 			cb.colorMultiplier = 1;

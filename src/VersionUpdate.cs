@@ -25,7 +25,7 @@ public class VersionUpdate : MonoBase
 
 	void Awake()
 	{
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		GameObject go = new GameObject();
 		Manage._sole.mHttp = go.AddComponent<HttpManage>();
 		Manage._sole.mScene = go.AddComponent<SceneManage>();

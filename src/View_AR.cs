@@ -201,7 +201,7 @@ public class View_AR :MonoBase
         baike.transform.localPosition = new Vector3(-446 * xScale,58 * yScale,0);
         duoka.GetComponent<UIImage>()._ImageID = 3002;
 		baike.name = selectName;
-		textParent.GetComponent<UIImage> ().color = new Color (1, 1, 1, 1);
+		textParent.GetComponent<UIImage> ().color = Color.white;
         DataAr data = DataManage._sole.GetDataAr(selectName);
         if (PrefabSetting.IsChina)
         {

@@ -32,7 +32,7 @@ public class View_Book : MonoBase
 		scroll.vertical = true;
 		scroll.gameObject.AddComponent<Image> ().rectTransform.sizeDelta = new  Vector2(1024 * xScale,600 * yScale);
 		scroll.gameObject.AddComponent<Mask> ().showMaskGraphic = false;
-		mGrid = CreateChild (scroll.gameObject, new Vector3(0,0,0), "Grid").AddComponent<GridLayoutGroup> ();
+		mGrid = CreateChild (scroll.gameObject, Vector3.zero, "Grid").AddComponent<GridLayoutGroup> ();
 		mGrid.cellSize = new Vector2 (178 * xScale, 219 * yScale);
 		mGrid.spacing = new Vector2 (20 * xScale, 20 * yScale);
 		mGrid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;

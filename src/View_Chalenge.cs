@@ -246,7 +246,7 @@ public class View_Chalenge : MonoBase
         GameObject overParent = CreateChild(gameObject, Vector3.zero, "Over", 0);
         CreateImage(overParent, 5001);
 
-        GameObject origin = CreateChild(overParent, new Vector3(0, 0, 0), "Origin", 0);
+        GameObject origin = CreateChild(overParent, Vector3.zero, "Origin", 0);
 
         List<UIImage> stars = new List<UIImage>();
         stars.Add(CreateImage(origin, 5004));

@@ -82,7 +82,7 @@ public class View_Regist : MonoBase {
 		this.check.m_onSubmit+=OnEndEdit;
 		GameObject yzm = this.CreateButton (this.parent, 1202, OnclickGetCheck).gameObject;
 		this.time=this.CreateText (yzm, "获取验证码",
-		                           20, Vector3.zero, new Vector2 (120, 36), new Color (1, 1, 1, 1));
+		                           20, Vector3.zero, new Vector2 (120, 36), Color.white);
 		this.time.color = new Color (176 / 255f, 71 / 255f, 4 / 255f, 255 / 255f);
 		// SetGB skips null fields, so it is harmless on the login form where check is null.
 		Invoke ("SetGB", 0.05f);
@@ -135,7 +135,7 @@ public class View_Regist : MonoBase {
 		this.check.m_onSubmit+=OnEndEdit;
 		GameObject yzm = this.CreateButton (this.parent, 1202, OnclickGetCheck).gameObject;
 		this.time=this.CreateText (yzm, "获取验证码",
-		                           20, Vector3.zero, new Vector2 (120, 36), new Color (1, 1, 1, 1));
+		                           20, Vector3.zero, new Vector2 (120, 36), Color.white);
 		this.time.color = new Color (176 / 255f, 71 / 255f, 4 / 255f, 255 / 255f);
 		Invoke ("SetGB", 0.05f);
 	}

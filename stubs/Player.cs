@@ -44,6 +44,11 @@ namespace UnityEngine
         public static int sleepTimeout;
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => Environment.MachineName.GetHashCode().ToString("x8");
