@@ -138,7 +138,7 @@ public class Ar_mono : MonoBase
             m_preview.transform.localPosition = Vector3.zero;
             m_preview.transform.localScale = Vector3.one;
             m_preview.transform.localRotation = Quaternion.identity;
-            m_preview.GetComponent<PrefabSetting>().SetDeleget(OnclickCreate);
+            m_preview.GetComponent<PrefabSetting>().SetDelegate(OnclickCreate);
             //shader替换
             var renders = m_preview.GetComponentsInChildren<Renderer>();
             foreach (var item in renders)

@@ -122,8 +122,8 @@ public class DownLoad : MonoBase
     //初始化客户端资源文件
     void InitDownFile()
     {
-        DataDownLoad did = DataManage._sole.GetDataDownLoad(downLoadId);
-        List<string> names = DataManage._sole.GetArDownLoadForTag(did.tag);
+        DataDownLoad data = DataManage._sole.GetDataDownLoad(downLoadId);
+        List<string> names = DataManage._sole.GetArDownLoadForTag(data.tag);
         foreach (var item in names)
         {
             FileData fd = new FileData();

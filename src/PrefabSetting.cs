@@ -33,7 +33,7 @@ public class PrefabSetting : MonoBehaviour {
         this.gameObject.AddComponent<InputTrigger>().mClickGameObject = OnclickModel;
 	}
 
-    public void SetDeleget(System.Action<int> act)
+    public void SetDelegate(System.Action<int> act)
     {
         mOnClickCreateBase = act;
     }
