@@ -17,13 +17,9 @@ public class AssetManage : MonoBase {
     /// </summary>
     List<string> mNames = new List<string>();
     /// <summary>
-    /// 加载中的资源
+    /// 加载中的资源，其数量用于限制同一时间内加载资源的数量
     /// </summary>
     List<string> mLoading = new List<string>();
-    /// <summary>
-    /// 加载计数，用于计算同一时间内加载资源的数量
-    /// </summary>
-    int m_LoadCount = 0;
     public float value;
 
 	public static  AssetManage _sole
@@ -84,14 +80,13 @@ public class AssetManage : MonoBase {
 
     private void Update()
     {
-        if (m_LoadCount < 2 && mNames.Count > 0)
+        if (mLoading.Count < 2 && mNames.Count > 0)
         {
             //如果加载的资源不存在于内存中，那么久进行加载
             if (!mAssets.ContainsKey(mNames[0]))
             {
                 BackObject bo = new BackObject(LoadEnd);
                 bo.mString = mNames[0];
-                m_LoadCount++;
                 mLoading.Add(bo.mString);
                 base.LoadFromPersistent(bo.mString, bo);
             }
@@ -124,7 +119,6 @@ public class AssetManage : MonoBase {
             }
 
         value = (float)mAssets.Count / (mAssets.Count + mNames.Count);
-        m_LoadCount--;
         mLoading.Remove(bo.mString);
     }
 }
